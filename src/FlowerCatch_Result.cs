@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class FlowerCatch_Result : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,35 @@
+public enum PACKET_NAME
+{
+    UNKNOW = 0,
+    LOGIN = 1,
+    /// <summary>
+    /// USERINFO is 2; adding a member here would give one of them 3, duplicating MAIN_LOBBY.
+    /// </summary>
+    USERINFO,
+
+    MAIN_LOBBY = 3,
+    USERNICKNAME_CHECK,
+    NICKSETTING_SAVE,
+    USERNICKNAME_CONFIRM,
+    CHARACTERNAME_CHANGE,
+    CATSLE,
+    MYROOM,
+    BUYITEM,
+    USEITEM,
+    SNS,
+    SNS_FRIENDLIST,
+    SNS_LIKELIST,
+    SNS_HELLOLIST,
+    SNS_BBSLIST,
+    SNS_RANDOM_VISIT,
+    SNS_NICKNAME_SEARCH,
+    SNS_WAITINGLIST,
+    TARGETSWITCH_TARGETA,
+    TARGETSWITCH_TARGETB,
+    TARGETSWITCH_TARGETC,
+    TARGETSWITCH_TARGETD,
+    PRESENT,
+    MAIN_STORY,
+    CINEMA_CLICKED,
+    GACHA,
+}
