@@ -63,7 +63,7 @@ public class CListViewParts : MonoBehaviour
     {
         Debug.logger.Log(JalratoDebug.START, "Reset / " + Item_Manager.instance.selectParts);
         // With no part type selected, the list keeps its old contents.
-        if (Item_Manager.instance.selectParts == ITEMTYPE.NONE)
+        if (Item_Manager.instance.selectParts == PartsLink.PARTS.Other)
         {
             return;
         }

@@ -125,10 +125,10 @@ public class CListViewTest : MonoBehaviour
                 requestslot.set_Data(SNSManager.instance.requestFriendList[index], ref index);
                 break;
             case SNSSlotType.Request_wait:
-                Wait_Friend wait = new Wait_Friend();
+                Request_friend wait = new Request_friend();
                 // Wait rows are filled with a made-up name, "유저 " and a random number from 0 to
                 // 999, not with server data.
-                wait.nick = "유저 "+Random.Range(0, 1000).ToString();
+                wait.Nick = "유저 "+Random.Range(0, 1000).ToString();
                 SNS_Wait_FriendSlot waitslot = go.GetComponent<SNS_Wait_FriendSlot>();
                 waitslot.set_Data(wait, ref index);
                 break;

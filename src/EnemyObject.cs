@@ -39,7 +39,7 @@ public class EnemyObject : MonoBehaviour
         gameObject.SetActive(true);
         anims.MoveIn();
 
-        if (_startpos == GuardGame_Control.StartPosition.LEFT)
+        if (_startpos == GuardGame_Control.StartPosition.Left)
         {
             transform.position = GuardGame_Control.instance.LeftSpawn.position;
             // A negative x scale mirrors the sprite so left spawns face right.

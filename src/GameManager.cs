@@ -8,6 +8,7 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System;
 using UTNotifications;
+using Jalrato;
 
 /// <summary>
 /// Persistent controller for startup, scene switching, touch effects and back-button handling. The

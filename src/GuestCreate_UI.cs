@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using ENUM_GROUP;
 
 
 public class GuestCreate_UI : MonoBehaviour

@@ -254,7 +254,7 @@ public class ItemSlotObject : MonoBehaviour_Event
     void OnEnable()
     {
         gameObject.SetActive(true);
-        if(Item_Manager.instance.ModeState == Item_Manager.e_ItemListMode._MY_)
+        if(Item_Manager.instance.ModeState == ENUM_GROUP.Mode.INVEN)
         {
             buyBtn.gameObject.SetActive(false);
             noneBtn.gameObject.SetActive(!infodata.use_shop);

@@ -9,7 +9,7 @@ public class MSG_paser
     int seek_new;
     char parser = '|';
 
-    public MSG_paser(string text, int Seek)
+    public MSG_paser(string text, int Seek = 0)
     {
         SetText(text, Seek);
     }

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using Jalrato;
 
 public class Option_UI : MonoBehaviour
 {

@@ -315,7 +315,7 @@ public class Patch_Model : MonoBehaviour_Event
 	{
 		Debug.Log("패치가 완료됨.");
         
-		if ( AManager.GetManager().SceneStack.Peek().scenename == EnumScene.scene_00 )
+		if ( AManager.GetManager().SceneStack.Peek().scenename == ENUM_GROUP.SCENE_NAME.TITLE )
 		{
 			StartCoroutine(inst.Closed());
 			Net_ST.I.isOk = false;

@@ -36,7 +36,7 @@ public class SNSManager : NguiAnimBase {
     /// </summary>
     private Queue<SubPanel> queue = new Queue<SubPanel>();
     public List<GameFriend_SlotInfo> friendList;
-    public List<Wait_Friend> requestFriendList;
+    public List<Request_friend> requestFriendList;
     public int invite_Count;
 
     public string Search_Parent = string.Empty;

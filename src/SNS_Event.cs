@@ -114,7 +114,7 @@ public class SNS_Event : MonoBehaviour_Event
 	void Recived_ReqFriendList(object msg)
 	{
 		Debug.Log("받은요청 리스트 : " + (msg as MSG_paser).GetText());
-		SNSManager.instance.requestFriendList = new List<Wait_Friend>();
+		SNSManager.instance.requestFriendList = new List<Request_friend>();
 		string str =(msg as MSG_paser).NextTocken();	//주인님
 
 		int RcvCnt = int.Parse((msg as MSG_paser).NextTocken());//cnt개수..
@@ -123,10 +123,10 @@ public class SNS_Event : MonoBehaviour_Event
 		{
 			try
 			{
-				Wait_Friend tmpWaitFriend;
-				tmpWaitFriend = new Wait_Friend();
+				Request_friend tmpWaitFriend;
+				tmpWaitFriend = new Request_friend();
 
-				tmpWaitFriend.nick = (msg as MSG_paser).NextTocken();
+				tmpWaitFriend.Nick = (msg as MSG_paser).NextTocken();
 				string logDate = (msg as MSG_paser).NextTocken();
 
 				DateTime logTime = DateTime.ParseExact(logDate, "yy-MM-dd-HH-mm", CultureInfo.InvariantCulture);

@@ -69,9 +69,9 @@ public class SNS_Wait_FriendSlot : MonoBehaviour_Event {
         }
     }
 
-    public void set_Data(Wait_Friend info, ref int index)
+    public void set_Data(Request_friend info, ref int index)
     {
-        gui.nick.text = info.nick;
+        gui.nick.text = info.Nick;
         gui.tileValue.text = info.requestdate;
         slotindex = index;
     }
@@ -137,7 +137,7 @@ public class SNS_Wait_FriendSlot : MonoBehaviour_Event {
         {
             // Remove first, then rebuild the view so remaining slots get fresh indexes.
             SNSManager.instance.requestFriendList.RemoveAt(slotindex);
-            Wait_Control.instance.RequestView.Reset<Wait_Friend>(ref SNSManager.instance.requestFriendList);
+            Wait_Control.instance.RequestView.Reset<Request_friend>(ref SNSManager.instance.requestFriendList);
             // Re-register before the list fetch so the reply routes back here and closes the
             // submenu.
             Net_ST.I.Register(this);
@@ -165,7 +165,7 @@ public class SNS_Wait_FriendSlot : MonoBehaviour_Event {
         else
         {            
             SNSManager.instance.requestFriendList.RemoveAt(slotindex);
-            Wait_Control.instance.RequestView.Reset<Wait_Friend>(ref SNSManager.instance.requestFriendList);
+            Wait_Control.instance.RequestView.Reset<Request_friend>(ref SNSManager.instance.requestFriendList);
             //목록에서 제거
             AManager.GetManager().SubMenuPop(ENUM_GROUP.SUBMENU.UNKNOW);
         }

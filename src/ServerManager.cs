@@ -54,6 +54,7 @@ public class ServerManager : MonoBehaviour
 
         if (GameManager.Instance.isTestAPK == true) { serverURL = URLList[(int)E_SERVER._TEST]; }
         else {serverURL = URLList[(int)E_SERVER._LIVE]; }
+        isReady = true;
     }
 
     public void Open() { panelObj.SetActive(true); }
@@ -73,5 +74,6 @@ public class ServerManager : MonoBehaviour
 
         Close();
         stateObj.SetActive(true);
+        isReady = true;
     }
 }

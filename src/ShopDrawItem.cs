@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Live2D;
 using ESGame;
 
 
@@ -34,7 +33,7 @@ internal class ShopDrawItem : MonoBehaviour
 
 	void SetLabel()
 	{
-		if(infoItem.PriceType == eBuyType.COIN)
+		if(infoItem.PriceType == ENUM_GROUP.PRICETYPE.COIN)
 		{
 			gui.name.text		= AManager.instance.get_CommonText(312);
 		}
@@ -48,7 +47,7 @@ internal class ShopDrawItem : MonoBehaviour
 
 	void SetImage()
 	{
-		if(infoItem.PriceType == eBuyType.COIN)
+		if(infoItem.PriceType == ENUM_GROUP.PRICETYPE.COIN)
 		{
 			gui.icon.spriteName					= "gacha_coin_icon";
 			gui.propertyIcon.spriteName			= "coin_icon";

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Live2D;
 using ESGame;
 
 
@@ -73,7 +72,7 @@ internal class ShopNormalItem : MonoBehaviour
 	{
 		gui.icon.spriteName							= infoItem.IconName;
 
-		if(infoItem.PriceType == eBuyType.COIN)
+		if(infoItem.PriceType == ENUM_GROUP.PRICETYPE.COIN)
 		{
 			gui.propertyIcon.spriteName				= "coin_icon";
 		}

@@ -11,7 +11,7 @@ public class TextSwitch : MonoBehaviour
     public UILabel NameLabel;
     public UILabel TextLabel;
     public UITexture nextSprite;
-    public PlayFrame playFrame;
+    public NPC_Control playFrame;
 
     void Awake()
     {

@@ -264,6 +264,32 @@ public partial class UserNick : MonoBehaviour_Event
         return specialText.IsMatch(txt);
     }
 
+    /// <summary>
+    /// Banned-word check. It is true when the nickname contains any word in the nickFilter table,
+    /// ignoring case. The table is keyed by row id like the other decrypted tables, so every
+    /// non-empty string value in it, at any depth, counts as a banned word. With no table loaded,
+    /// nothing is banned.
+    /// </summary>
+    public bool isFiltering(string nick)
+    {
+        if (nickFilter == null || string.IsNullOrEmpty(nick))
+            return false;
+
+        foreach (JToken token in nickFilter.Descendants())
+        {
+            if (token.Type != JTokenType.String)
+                continue;
+
+            string word = token.ToString().Trim();
+            if (word.Length == 0)
+                continue;
+
+            if (nick.IndexOf(word, StringComparison.OrdinalIgnoreCase) >= 0)
+                return true;
+        }
+        return false;
+    }
+
     // 정규식 허용 문자 검사
     public bool IsValidStr(string str)
     {

@@ -1,0 +1,36 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// NguiAnimObject alpha loop: ping-pong between from and to.
+/// Inspector settings block; the effect runs only when Enable is set.
+/// </summary>
+[Serializable]
+public class nAlphaLoop
+{
+    public bool Enable;
+
+    /// <summary>
+    /// Duration in seconds (tween.duration).
+    /// </summary>
+    public float Time;
+
+    /// <summary>
+    /// Seconds before the tween starts (tween.delay).
+    /// </summary>
+    public float Delay;
+
+    /// <summary>
+    /// The tween's curve. Linear unless the Inspector sets another.
+    /// </summary>
+    public AnimationCurve curve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 1f), new Keyframe(1f, 1f, 1f, 0f));
+
+    public float from;
+
+    public float to;
+
+    /// <summary>
+    /// The tween last started for this block (set by the animator).
+    /// </summary>
+    public TweenAlpha tween;
+}
