@@ -1,5 +1,7 @@
-// The start: stands in for the engine loading the boot scene, then runs frames.
+// The start: stands in for the engine loading the boot scene, then runs frames until
+// Application.Quit or the frame limit given as the first argument.
 using System;
+using UnityEngine;
 
 namespace Player
 {
@@ -7,7 +9,12 @@ namespace Player
     {
         public static int Main(string[] args)
         {
-            Console.WriteLine("player: the boot is not joined yet");
+            int maxFrames = args.Length > 0 ? int.Parse(args[0]) : 600;
+            EngineLoop.FrameSleepMs = 5;
+            Application.SceneLoaded += name => Debug.Log("scene " + name + ": its objects are engine data that is not here");
+            Boot.Build();
+            int frames = EngineLoop.RunUntilQuit(maxFrames);
+            Debug.Log("player: stopped after " + frames + " frames" + (EngineLoop.QuitRequested ? " (quit)" : ""));
             return 0;
         }
     }
