@@ -54,10 +54,11 @@ namespace Player
                 manager.clickEffect[i].gameObject.SetActive(false);
             }
 
-            foreach (MonoBehaviour mb in gm.GetComponentsInChildren<MonoBehaviour>(true))
-            {
-                Fill(mb);
-            }
+            // The scene wires these components' inspector fields (PopupManager's are set by code).
+            Fill(gm.GetComponentInChildren<Infomation_Message>(true));
+            Fill(gm.GetComponentInChildren<SoundManager>(true));
+            Fill(gm.GetComponentInChildren<ScreenManager>(true));
+            Fill(gm.GetComponentInChildren<ServerManager>(true));
             gm.SetActive(true);
             return gm;
         }

@@ -69,10 +69,38 @@ namespace UnityEngine
                 foreach (Type rt in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (rt != null && !rt.IsAbstract && GetComponent(rt) == null) AddComponent(rt);
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            if (componentType.Assembly != typeof(GameObject).Assembly) InitSerializedFields(c, componentType, 0);
             c.m_gameObject = this;
             m_components.Add(c);
             if (activeInHierarchy) EngineLoop.RefreshComponent(c, true);
             return c;
+        }
+
+        // As the engine's serializer does for a new script: serialized fields of [Serializable]
+        // classes, arrays, lists and strings are never null.
+        static void InitSerializedFields(object target, Type type, int depth)
+        {
+            if (depth > 7) return;
+            foreach (System.Reflection.FieldInfo f in type.GetFields(System.Reflection.BindingFlags.Instance
+                | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+            {
+                if (f.IsInitOnly || f.IsNotSerialized) continue;
+                if (!f.IsPublic && !Attribute.IsDefined(f, typeof(SerializeField))) continue;
+                if (f.GetValue(target) != null) continue;
+                Type t = f.FieldType;
+                if (t == typeof(string)) f.SetValue(target, string.Empty);
+                else if (t.IsArray && t.GetArrayRank() == 1) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+                    f.SetValue(target, Activator.CreateInstance(t));
+                else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+                    && Attribute.IsDefined(t, typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null
+                    && t.Assembly != typeof(string).Assembly)
+                {
+                    object value = Activator.CreateInstance(t);
+                    f.SetValue(target, value);
+                    InitSerializedFields(value, t, depth + 1);
+                }
+            }
         }
 
         public Component GetComponent(Type type)
