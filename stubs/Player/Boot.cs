@@ -44,7 +44,7 @@ namespace Player
             logo.m_mesh_name = LogoFile;
             logo.m_isLoop = false;
 
-            GameObject cameras = new GameObject("Cameras");
+            GameObject cameras = Child(gm, "Cameras");
             manager.systemCamera = Child(cameras, "Main Camera").AddComponent<Camera>();
             manager.systemUICamera = Child(cameras, "UI Camera").AddComponent<UICamera>();
             manager.clickEffect = new ParticleSystem[3];

@@ -42,3 +42,20 @@ public class BootTests
         Assert.False(EngineLoop.QuitRequested);
     }
 }
+
+public class BackButtonTests
+{
+    [Fact]
+    public void EscapeOnASceneWithoutSubmenuGoesBackToTheSceneBelow()
+    {
+        GameManager gm = World.Boot(name => World.TitleScene());
+        Assert.True(World.Run(() => gm.GetComponent<Title>() != null));
+        World.Settle();
+        gm.SceneStack.Push(new SavePoint(SCENE_NAME.CATSLE));
+        gm.scene_name = SCENE_NAME.CATSLE;
+        gm.Escape();
+        Assert.True(World.Run(() => gm.scene_name == SCENE_NAME.TITLE));
+        Assert.Single(gm.SceneStack);
+        Assert.Equal(SCENE_NAME.TITLE, gm.SceneStack.Peek().scenename);
+    }
+}
