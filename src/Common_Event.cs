@@ -31,8 +31,10 @@ public class Common_Event : MonoBehaviour_Event
                 }
                 break;
 
-            // The connection callback when no login is being restored. There is nothing to resend.
+            // The connection callback when no login is being restored. There is nothing to resend;
+            // the notice is asked for here, and its reply comes back to this receiver (below).
             case MSG_TYPE.SERVER_CONNECT:
+                Net_ST.I.Call_Notice_2();
                 break;
 
             // These follow an error that was already handled (ERR or a bad chunk), so they are only

@@ -31,6 +31,9 @@ public static class World
     public static void Fresh()
     {
         GameServer.Server server = Server;
+        // The last test's connection and session end with it (a destroyed socket object keeps
+        // its connection otherwise).
+        if (Net_ST.I.Get_State() != SOCKET_STATE.DISCONNECT) Net_ST.I.Exit();
         EngineLoop.Reset();
         EngineLoop.FrameSleepMs = 1;
         Resources.ClearRegistry();
