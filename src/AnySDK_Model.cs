@@ -117,6 +117,9 @@ public class AnySDK_Model : MonoBehaviour_Event
                 break;
         }
         ScreenManager.Instance.EndLoading();
+        // Paired with the StartLoading calls: nothing else clears it, and while it is set the
+        // back button and SubMenuPop do nothing.
+        AManager.isReading = false;
     }
     //---------------------------------
     /// <summary>
