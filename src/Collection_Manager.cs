@@ -58,6 +58,8 @@ public class Collection_Manager : MonoBehaviour
 		// Array lengths set the count: two event slots and three extra stories per character, five
 		// in all.
 		MODEL.load_StorySlot(new int[2]{1, 2}, new int[3]{1, 2, 3});
+		// Builds the other-story rows (every target has the same count) and hides that table.
+		viewEventList.Create(eventstorySlotInfo[TargetsName.Jang].Count);
 		AManager.GetManager().SceneStack.Peek().Push(SUBMENU.COLLECTION);
 
 		(GameManager.Instance.baseUI as GamePlay_Base).setSceneName(AManager.instance.get_CommonText(459));

@@ -60,6 +60,8 @@ public class Collection_Model : MonoBehaviour
 		for(int i=0; i < fnames.Length; i++)
 		{
 			TextAsset texts = Resources.Load<TextAsset>(fnames[i]);
+			// Without the hidden table the target's list stays empty (fnames follow TargetsName).
+			if (texts == null) { Collection_Manager.instance.eventstorySlotInfo[(TargetsName)i] = new List<StorySlotInfo>(); continue; }
 				
 			byte [] data = texts.bytes;
 			// The text file is encrypted; decrypting with the DocsPin key gives JSON text.
@@ -130,6 +132,7 @@ public class Collection_Model : MonoBehaviour
 		for(int i=0; i < fnames.Length; i++)
 		{
 			TextAsset texts = Resources.Load<TextAsset>(fnames[i]);
+			if (texts == null) continue;
 			
 			byte [] data = texts.bytes;
 			string str = esCrypto.decrypt(data, pin.cryptoKey);

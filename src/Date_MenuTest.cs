@@ -64,7 +64,7 @@ public class Date_MenuTest : SubPanel
 
     public void onClick_ManGuard()
     {
-        StoryMenu.instance.Pop();
+        if (StoryMenu.instance != null) StoryMenu.instance.Pop();
         GameObject time = Resources.Load("Prefabs/Panel/MiniGame-1 Panel") as GameObject;
         time = Instantiate(time, time.transform.position, time.transform.rotation) as GameObject;
         // The clone is attached two levels up rather than under this menu, so it survives Release
@@ -85,7 +85,7 @@ public class Date_MenuTest : SubPanel
 
     public void onClick_FlowerCatsh()
     {
-        StoryMenu.instance.Pop();
+        if (StoryMenu.instance != null) StoryMenu.instance.Pop();
         GameObject time = Resources.Load("Prefabs/Panel/MiniGame-2 Panel") as GameObject;
         time = Instantiate(time, time.transform.position, time.transform.rotation) as GameObject;
         time.transform.parent = transform.parent.parent;

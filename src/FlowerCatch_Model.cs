@@ -442,7 +442,7 @@ public class FlowerCatch_Model : MonoBehaviour_Event
         }
 
         yield return new WaitForSeconds(0.2f);
-        StoryMenu.instance.gameObject.SetActive(true);
+        if (StoryMenu.instance != null) StoryMenu.instance.gameObject.SetActive(true);
         FlowerCatch_Control.instance.Release();
     }    
     public  void Release()

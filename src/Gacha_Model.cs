@@ -185,7 +185,7 @@ public class Gacha_Model : MonoBehaviour_Event
 			//	140603_수정
 			//	뽑기 아이템 획득 로직에 대한 수정
 			//	일반 아이템 추가
-			AManager.GetManager().Userinfo.normalitems.Add_NormalItem(int.Parse(backupidx), 0);
+			AManager.GetManager().Userinfo.normalitems.Add_NormalItem(int.Parse(backupidx), int.Parse(item[1]));
 			
 			//	사용된 뽑기권 삭감
 			if(!tickettype) {

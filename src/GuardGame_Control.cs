@@ -146,7 +146,7 @@ public class GuardGame_Control : MonoBehaviour
     private void onClicked_Escape()
     {
         Debug.Log("게임 정보창 메뉴에서 게임 나가기");
-        StoryMenu.instance.gameObject.SetActive(true);
+        if (StoryMenu.instance != null) StoryMenu.instance.gameObject.SetActive(true);
         MODEL.UI.readyPanelAnim.MoveOut();
         Invoke("Release", 0.3f);
     }

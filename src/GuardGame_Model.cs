@@ -259,7 +259,7 @@ public class GuardGame_Model : MonoBehaviour_Event
 
     IEnumerator escapeGame()
     {
-        StoryMenu.instance.gameObject.SetActive(true);
+        if (StoryMenu.instance != null) StoryMenu.instance.gameObject.SetActive(true);
         UI.resultAnim.MoveOut();
 
         yield return new WaitForSeconds(0.3f);
@@ -305,7 +305,7 @@ public class GuardGame_Model : MonoBehaviour_Event
             UI.pauseAnim.MoveOut();
         }
         yield return new WaitForSeconds(0.2f);
-        StoryMenu.instance.gameObject.SetActive(true);
+        if (StoryMenu.instance != null) StoryMenu.instance.gameObject.SetActive(true);
         GuardGame_Control.instance.Release();
     }
     #region Send_Data

@@ -57,6 +57,7 @@ public class StoryMenu_Model : MonoBehaviour_Event
 			string mission = AManager.JsonSerialize(AManager.GetManager().Userinfo.mission, AManager.MISSION_PATH );
 
 			CallBack = null;
+			Net_ST.I.Register(this);
 			Net_ST.I.Call_PrivateValSet("mission", mission);
 			yield break;
 		}

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Social and UnityEngine.SocialPlatforms (Google Play Games
 // sign-in in the game). Nobody ever signs in: Authenticate calls back false at once, the local
-// user stays unauthenticated with empty id and name, reports fail, the UIs show nothing.
+// user stays unauthenticated with empty id and name, reports fail, the UIs show nothing (the
+// achievements UI counts how often it was asked for).
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -49,7 +50,10 @@ namespace UnityEngine
 
         public static ILocalUser localUser { get { return s_LocalUser; } }
 
-        public static void ShowAchievementsUI() { }
+        /// <summary>How many times ShowAchievementsUI was called.</summary>
+        public static int AchievementsUIShown { get; private set; }
+
+        public static void ShowAchievementsUI() { AchievementsUIShown++; }
         public static void ShowLeaderboardUI() { }
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
         public static void ReportScore(long score, string board, Action<bool> callback) { if (callback != null) callback(false); }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +36,11 @@ public static class World
         // its connection otherwise).
         if (Net_ST.I.Get_State() != SOCKET_STATE.DISCONNECT) Net_ST.I.Exit();
         EngineLoop.Reset();
+        // A new run of the game starts with a new Net_ST (it caches replies such as the event list).
+        typeof(Net_ST).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static)
+            .SetValue(null, Activator.CreateInstance(typeof(Net_ST), true));
+        AManager.isReading = false;
+        AManager.isEscButton = false;
         EngineLoop.FrameSleepMs = 1;
         Resources.ClearRegistry();
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
