@@ -28,6 +28,9 @@ namespace Player
             gm.SetActive(false);
             GameManager manager = gm.AddComponent<GameManager>();
             gm.AddComponent<Console>();
+            // The build's language is an inspector value of the boot scene; the text tables the
+            // game names exist for Korean and Chinese.
+            manager.selectLang = SystemLanguage.Korean;
 
             GameObject root = Child(gm, "Root");
             Child(root, "Ment Panel").AddComponent<Infomation_Message>();

@@ -379,4 +379,22 @@ public class LoginJobsTests : System.IDisposable
         Assert.False(panel.transform.FindChild("ReConfirm").gameObject.activeSelf);
         Assert.Equal(string.Empty, World.Server.State.FindByUid(AManager.instance.uid).Nick);
     }
+
+    [Fact]
+    public void J7_ANicknameWithABannedWordIsRefusedBeforeTheServerIsAsked()
+    {
+        Title title = LoginScenes.BootToTitle();
+        UserNick panel = NamePanel(title, World.NewId("n"));
+        // The banned-word table is a hidden resource: the test puts it where UserNick.Start would.
+        typeof(UserNick).GetField("nickFilter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(panel, JObject.Parse(@"{ ""1"": { ""word"": ""badword"" } }"));
+        int mark = World.Server.ReceivedRequests().Count;
+
+        panel.UserNickNameInput.value = "myBADWORD1";
+        Click(panel, "Input Panel/UserName Input/Check Button");
+
+        Assert.True(World.Run(() => PopupText() == "banned word"));
+        Assert.DoesNotContain(Since(mark), r => r.StartsWith("exist"));
+        Assert.False(panel.transform.FindChild("ReConfirm").gameObject.activeSelf);
+    }
 }
