@@ -77,6 +77,9 @@ public class AdIntegrated : MonoBehaviour_Event
     // Awake is called when the script instance is being loaded.
     void Awake ()
     {
+        // Kept across scene loads: the user id set at login (title) is read by InitAll in the
+        // lobby, and the SDKs are initialised only once.
+        DontDestroyOnLoad(gameObject);
         // initialize IGAWorks SDK
         InitIGAWorks();
     }

@@ -499,9 +499,12 @@ public class ItemManager : MonoBehaviour
 
         Dictionary<string, string> dic = new Dictionary<string, string>();
 
-        AManager.GetManager().Userinfo.partsitems.Add_PartItems(infoSelect.index, false);
-
-        AManager.GetManager().Userinfo.partsitems.MyAllParts.Add(infoSelect.index);
+        // A sale has already taken the part out (SellProcess); only a purchase adds it.
+        if (menuState != E_MENUSTATE._SELL)
+        {
+            AManager.GetManager().Userinfo.partsitems.Add_PartItems(infoSelect.index, false);
+            AManager.GetManager().Userinfo.partsitems.MyAllParts.Add(infoSelect.index);
+        }
         List<int> parts = AManager.GetManager().Userinfo.partsitems.MyAllParts;
 
         string json = AManager.instance.ListToString(parts);

@@ -170,9 +170,13 @@ public class PopupDraw : MonoBehaviour
 
                 using (WWW	 www = new WWW(fileName))
                 {
+                    yield return www;
                     if (!string.IsNullOrEmpty(www.error))
                     {
                         Debug.LogError("Error");
+                        // The table is not here: it has no rows, so the prize list stays empty.
+                        jobDrawTable[i] = new JObject();
+                        continue;
                     }
 					TextAsset txt = www.assetBundle.mainAsset as TextAsset;
 					byte[] bytes = txt.bytes;
@@ -280,7 +284,7 @@ public class PopupDraw : MonoBehaviour
             string nIndex = (ii + 1).ToString();
             // A row whose index field is empty is skipped, so the result can hold fewer entries
             // than drawList.
-            if (string.IsNullOrEmpty(job[nIndex]["index"].ToString()))
+            if (job[nIndex] == null || string.IsNullOrEmpty(job[nIndex]["index"].ToString()))
                 continue;
             ItemSlotInfo info = new ItemSlotInfo();
 

@@ -18,6 +18,24 @@ namespace PathologicalGames
         readonly List<Transform> spawned = new List<Transform>();
         readonly List<Transform> despawned = new List<Transform>();
 
+        /// <summary>
+        /// Prefab names the pool preloads when it wakes (the Inspector's preload amount, one each):
+        /// an instance is made and kept despawned, so its scripts have woken before the first Spawn.
+        /// </summary>
+        public List<string> preload = new List<string>();
+
+        void Awake()
+        {
+            for (int i = 0; i < preload.Count; i++)
+            {
+                Transform instance = Spawn(preload[i]);
+                if (instance == null) continue;
+                spawned.Remove(instance);
+                instance.gameObject.SetActive(false);
+                despawned.Add(instance);
+            }
+        }
+
         /// <summary>Number of instances currently spawned (active) from this pool.</summary>
         public int Count
         {
