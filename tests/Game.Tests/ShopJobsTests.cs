@@ -514,6 +514,11 @@ public class ShopJobsTests : IDisposable
         return World.Server.State.GetValue(a, name);
     }
 
+    static bool Logged(GameServer.Account account)
+    {
+        lock (World.Server.State.Sync) return World.Server.State.Logs.Exists(l => l.Uid == account.Uid);
+    }
+
     static List<string> Requests(string prefix)
     {
         return World.Server.ReceivedRequests().Where(r => r.StartsWith(prefix)).ToList();
@@ -575,7 +580,7 @@ public class ShopJobsTests : IDisposable
         room.OnClickExtend();
         ClickYes();
 
-        Assert.True(World.Run(() => Requests("log_add").Count > 0), "no buy log");
+        Assert.True(World.Run(() => Logged(account)), "no buy log");
         World.Settle();
         Assert.Equal("90", Value(account, "gem"));
         Assert.Equal("36", Value(account, "inven_max"));
@@ -598,7 +603,7 @@ public class ShopJobsTests : IDisposable
         Assert.True(PopupItem.Instance.gameObject.activeSelf);
         ClickYes();
 
-        Assert.True(World.Run(() => Requests("log_add").Count > 0), "no buy log");
+        Assert.True(World.Run(() => Logged(account)), "no buy log");
         World.Settle();
         Assert.Equal("200", Value(account, "gold"));
         Assert.Equal("120,343,443,901,902", Value(account, "all_parts"));
@@ -704,7 +709,7 @@ public class ShopJobsTests : IDisposable
 
         Charge_Manager.instance.GetComponentInChildren<ChargeSlotObject>().Clicked_Coin();
         PopupYes();
-        Assert.True(World.Run(() => Requests("log_add").Count > 0), "no buy log");
+        Assert.True(World.Run(() => Logged(account)), "no buy log");
         World.Settle();
 
         Assert.Equal("90", Value(account, "gem"));
@@ -766,6 +771,9 @@ public class ShopJobsTests : IDisposable
         lock (World.Server.State.Sync) World.Server.State.Gacha["premium"] = one;
         try
         {
+            int lists = Requests("gacha_msg|").Count(r => r.EndsWith("|premium"));
+            int draws = Requests("gacha|").Count(r => r.EndsWith("|premium"));
+            int logs = Requests("log_add").Count;
             Shop shop = OpenShop();
             ClickTab(shop, (int)Shop.E_MENUSTATE._ITEM);
             Component gemDraw = RowOf(shop.grid, ShopDrawItemType, c => ((ItemSlotInfo)c.GetType().GetField("infoItem").GetValue(c)).Name == "GachaGem");
@@ -774,16 +782,16 @@ public class ShopJobsTests : IDisposable
             World.Settle();
 
             // The draw tables are hidden resources that are not here: the prize list is empty.
-            Assert.Single(Requests("gacha_msg|"), r => r.EndsWith("|premium"));
+            Assert.Equal(lists + 1, Requests("gacha_msg|").Count(r => r.EndsWith("|premium")));
             Assert.Empty(PopupDraw.Instance.infoDrawList);
             Assert.Equal(0, PopupDraw.Instance.grid.transform.childCount);
 
             PopupDraw.Instance.OnClickDraw();
             Assert.True(World.Run(() => PopupDrawResult.Instance != null && PopupDrawResult.Instance.gameObject.activeInHierarchy
-                && Requests("log_add").Count > 0), "no draw result");
+                && Requests("log_add").Count > logs), "no draw result");
             World.Settle();
 
-            Assert.Single(Requests("gacha|"), r => r.EndsWith("|premium"));
+            Assert.Equal(draws + 1, Requests("gacha|").Count(r => r.EndsWith("|premium")));
             Assert.Equal("90", Value(account, "gem"));
             Assert.Equal(90, GameManager.Instance.Userinfo.basic.Cash);
             Assert.Contains(World.Server.State.Logs, l => l.Uid == account.Uid && l.Name == "GachaGem");
