@@ -51,6 +51,6 @@ public class Field : BaseUI
         Debug.Log(index);
         playManager.MODEL.ifBarlistClear();
         playManager.id = index;
-        StartCoroutine(playManager.commandLineCheck(playManager.id));
+        StartCoroutine(playManager.commandLineCheck(playManager.id++));
     }
 }

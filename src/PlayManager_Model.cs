@@ -705,7 +705,7 @@ public class PlayManager_Model : MonoBehaviour
 			Cinema_Manager.instance.set_ChaterTile(AManager.GetManager().chapterid,AManager.GetManager().sceneid);
 			PlayManager.instance.apiQueue.Clear();
 			setCollider( true );
-			StartCoroutine(PlayManager.instance.commandLineCheck( PlayManager.instance.id+=1));
+			StartCoroutine(PlayManager.instance.commandLineCheck( PlayManager.instance.id++));
 			if( AManager.GetManager().SceneStack.Peek().queuePanel.Contains(SUBMENU.POPUP))
 			{
 				AManager.GetManager().SubMenuPop(SUBMENU.UNKNOW);
