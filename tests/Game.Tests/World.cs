@@ -13,6 +13,7 @@ using Xunit;
 public static class World
 {
     static GameServer.Server s_server;
+    static string s_lastDir;
 
     public static GameServer.Server Server
     {
@@ -44,6 +45,11 @@ public static class World
         EngineLoop.FrameSleepMs = 1;
         Resources.ClearRegistry();
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        if (s_lastDir != null)
+        {
+            try { Directory.Delete(s_lastDir, true); } catch (IOException) { }
+        }
+        s_lastDir = dir;
         Directory.CreateDirectory(dir);
         Application.persistentDataPath = dir;
         Application.dataPath = dir + "/Data";
