@@ -173,7 +173,7 @@ public class NetSocket : MonoBehaviour
 			if (first >= 0 && first + 1 < msg.Length && msg[first + 1] == '|')
 			{
 				string rest = msg.Substring(first + 2);
-				wire = cmd + "|" + GetHash(rest) + "|" + rest;
+				wire = cmd + "|" + Net_ST.I.GetHash(rest) + "|" + rest;
 			}
 
 			byte[] body = Encoding.UTF8.GetBytes(wire);
@@ -207,32 +207,11 @@ public class NetSocket : MonoBehaviour
 		try
 		{
 			string c = msg.NextTocken();
-			return c == GetHash(msg.GetText()).ToString();
+			return c == Net_ST.I.GetHash(msg.GetText()).ToString();
 		}
 		catch
 		{
 			return false;
-		}
-	}
-
-	// The same hash as Net_ST.GetHash (PROTOCOL.md 1.7).
-	public static int GetHash(string text)
-	{
-		byte[] bytes = Encoding.UTF8.GetBytes(text);
-		if (bytes.Length == 0) return 0;
-
-		int hash = 245245245;
-		int seed = hash;
-
-		unchecked
-		{
-			for (int pos = bytes.Length - 1; pos >= 0; pos--)
-			{
-				hash ^= (bytes[pos] << ((seed = seed + bytes[pos]) & 31));
-			}
-
-			hash = (int)(((hash << 1) & 0xffffffff) ^ ((hash >> 1) & 0xffffffff));
-			return (hash < 0) ? -hash : hash;
 		}
 	}
 
