@@ -10,33 +10,14 @@ using Xunit;
 /// </summary>
 public static class CollectionScenes
 {
-    /// <summary>Takes the server's answers while the test makes an account as the login screens do.</summary>
-    class Sink : MonoBehaviour_Event
-    {
-        public readonly Dictionary<MSG_TYPE, string> Got = new Dictionary<MSG_TYPE, string>();
-
-        public override void Event(MSG_TYPE _msg_type, object _msg)
-        {
-            MSG_paser msg = _msg as MSG_paser;
-            Got[_msg_type] = msg != null ? msg.NextTocken() : string.Empty;
-        }
-    }
-
     /// <summary>
     /// Joins and logs in through Net_ST as GuestCreate does, then fills Userinfo as the login
     /// answer would (target Jang, the server's hearts). Returns the server's account.
     /// </summary>
     public static GameServer.Account Login()
     {
-        Sink sink = new GameObject("login sink").AddComponent<Sink>();
-        Net_ST.I.Register(sink);
-        string id = World.NewId("col");
-        string pass = Net_ST.I.GetHash("pw1234").ToString();
-        Net_ST.I.Call_Join(id, pass, string.Empty, "q", "a", "test_store", string.Empty);
-        Assert.True(World.Run(() => sink.Got.ContainsKey(MSG_TYPE.JOIN)), "no join answer");
-        string uid = sink.Got[MSG_TYPE.JOIN];
-        Net_ST.I.Call_Login(uid, pass, "android_free");
-        Assert.True(World.Run(() => sink.Got.ContainsKey(MSG_TYPE.LOGIN)), "no login answer");
+        string[] record = World.SignUp("col");
+        string id = record[1], uid = record[0];
         AManager.instance.uid = uid;
 
         GameServer.Account account;
@@ -50,7 +31,6 @@ public static class CollectionScenes
             AManager.GetManager().Userinfo.cinemalevel.Level[t] =
                 new UserInfomation_CinemaLevel.Cinmelevel(new List<int> { 0 }, 1, 0, 0, 0, null, 0, new List<int>());
         }
-        Object.Destroy(sink.gameObject);
         return account;
     }
 

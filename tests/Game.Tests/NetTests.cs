@@ -39,13 +39,11 @@ public class NetTests
         return r.Last(type) as MSG_paser;
     }
 
-    static string JoinAndLogin(Receiver r, string id)
+    /// <summary>A new account signed up and logged in; the receiver gets the replies after it.</summary>
+    static string JoinAndLogin(Receiver r, string prefix)
     {
-        Net_ST.I.Call_Join(id, "pw", "", "q", "a", "google", "");
-        string uid = Await(r, MSG_TYPE.JOIN).NextTocken();
-        int seen = r.types.Count(t => t == MSG_TYPE.LOGIN);
-        Net_ST.I.Call_Login(uid, "pw", "");
-        Assert.True(World.Run(() => r.types.Count(t => t == MSG_TYPE.LOGIN) > seen), "no login");
+        string uid = World.SignUp(prefix)[0];
+        Net_ST.I.Register(r);
         return uid;
     }
 
@@ -70,7 +68,7 @@ public class NetTests
     public void AValueSetIsReadBack()
     {
         Receiver r = Connect();
-        JoinAndLogin(r, World.NewId("val"));
+        JoinAndLogin(r, "val");
         Net_ST.I.Call_PrivateValSet("gold", "120");
         Await(r, MSG_TYPE.VALUE_SET);
         Net_ST.I.Call_PrivateValGet("gold");
@@ -81,7 +79,7 @@ public class NetTests
     public void AReplyWithABadChunkRaisesDetectHacking()
     {
         Receiver r = Connect();
-        string uid = JoinAndLogin(r, World.NewId("chunk"));
+        string uid = JoinAndLogin(r, "chunk");
         Net_ST.I.Call_PrivateValGet("gold");
         Await(r, MSG_TYPE.VALUE_GET);
         World.Server.SendTo(uid, "ge|12345|999");
@@ -93,13 +91,12 @@ public class NetTests
     public void ARequestAfterADroppedConnectionIsReplayedAfterAnAutomaticLogin()
     {
         Receiver r = Connect();
-        string id = World.NewId("drop");
-        string uid = JoinAndLogin(r, id);
+        string uid = JoinAndLogin(r, "drop");
         World.Server.DropConnections();
         Assert.True(World.Run(() => Net_ST.I.Get_State() == SOCKET_STATE.DISCONNECT));
         Net_ST.I.Call_PrivateValSet("gold", "77");
         Await(r, MSG_TYPE.VALUE_SET);
-        var account = World.Server.State.FindByLoginId(id);
+        var account = World.Server.State.FindByUid(uid);
         Assert.Equal("77", World.Server.State.GetValue(account, "gold"));
         Assert.True(World.Server.IsOnline(uid));
     }
@@ -108,7 +105,7 @@ public class NetTests
     public void AnErrorFromTheServerClosesAndReconnects()
     {
         Receiver r = Connect();
-        string uid = JoinAndLogin(r, World.NewId("err"));
+        string uid = JoinAndLogin(r, "err");
         int connects = r.types.Count(t => t == MSG_TYPE.SERVER_CONNECT);
         World.Server.SendTo(uid, "ERR|3");
         Assert.True(World.Run(() => r.types.Count(t => t == MSG_TYPE.SERVER_CONNECT) > connects));

@@ -20,44 +20,21 @@ public static class OptionScenes
         return gm;
     }
 
-    /// <summary>Takes Net_ST's replies while the player is made.</summary>
-    public class Replies : MonoBehaviour_Event
-    {
-        public readonly List<MSG_TYPE> Types = new List<MSG_TYPE>();
-        public string First = string.Empty;
-
-        public override void Event(MSG_TYPE _msg_type, object _msg)
-        {
-            MSG_paser msg = _msg as MSG_paser;
-            if (msg != null && (_msg_type == MSG_TYPE.JOIN || _msg_type == MSG_TYPE.LOGIN))
-                First = msg.NextTocken();
-            Types.Add(_msg_type);
-        }
-    }
-
     /// <summary>
     /// Joins and logs in a new account (jo, then login, as GuestCreate_Model does) and gives the
     /// game the basic record and uid the login screen would have set. Returns the server account.
     /// </summary>
     public static Account LogIn(string nick = null)
     {
-        string id = World.NewId("opt");
-        string pass = Net_ST.I.GetHash("pw" + id).ToString();
-        Replies replies = new GameObject("login replies").AddComponent<Replies>();
-        Net_ST.I.Register(replies);
-        Net_ST.I.Call_Join(id, pass, string.Empty, "q", "a", "test_store", string.Empty);
-        Assert.True(World.Run(() => replies.Types.Contains(MSG_TYPE.JOIN)), "no JOIN reply");
-        string uid = replies.First;
-        Net_ST.I.Call_Login(uid, pass, "android_free");
-        Assert.True(World.Run(() => replies.Types.Contains(MSG_TYPE.LOGIN)), "no LOGIN reply");
-
+        string[] record = World.SignUp("opt", a =>
+        {
+            if (nick != null) World.Server.State.SetValue(a, "nick", nick);
+        });
+        string id = record[1], uid = record[0];
         Account account = World.Server.State.FindByUid(uid);
-        if (nick != null)
-            World.Server.State.SetValue(account, "nick", nick);
         AManager.instance.uid = uid;
         GameManager.Instance.Userinfo.basic = new UserInfomation_BasicInfo(id, uid, nick ?? string.Empty, "Hero",
             ENUM_GROUP.TargetsName.Jang, 0, 0, new int[4], new int[4], "100:0", 5, 30, 0, false, ENUM_GROUP.Login_Type.Guest);
-        Object.Destroy(replies.gameObject);
         return account;
     }
 

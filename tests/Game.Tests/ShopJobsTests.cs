@@ -28,43 +28,23 @@ public class ShopJobsTests : IDisposable
 
     // ---------------------------------------------------------------- the player
 
-    /// <summary>Creates an account and logs in as the sign-up screens do (join, then login).</summary>
-    class AccountMaker : MonoBehaviour_Event
+    /// <summary>The login record (PROTOCOL.md 3.L) read into Userinfo as GuestJoin_Model reads it.</summary>
+    static void ReadLogin(string[] t)
     {
-        public string Uid;
-        public bool LoggedIn;
+        UserInfomation info = GameManager.Instance.Userinfo;
+        info.basic = new UserInfomation_BasicInfo("shop", t[0], t[3], t[18], TargetsName.None,
+            int.Parse(t[5]), int.Parse(t[6]), Ints(t[16]), Ints(t[17]), t[7], int.Parse(t[20]),
+            int.Parse(t[19]), 0, false, Login_Type.Guest);
+        info.normalitems = new UserInfomation_NormalItem();
+        foreach (int n in Ints(t[11])) info.normalitems.set_Init(n);
+        info.partsitems = new UserInfomation_PartsItem();
+        info.partsitems.MyAllParts.AddRange(Ints(t[12]));
+        info.partsitems.MyPutOnParts.AddRange(Ints(t[13]));
+    }
 
-        public override void Event(MSG_TYPE type, object msg)
-        {
-            MSG_paser p = msg as MSG_paser;
-            if (type == MSG_TYPE.JOIN)
-            {
-                Uid = p.NextTocken();
-                AManager.instance.uid = Uid;
-                AdIntegrated.instance.UId = Uid;
-            }
-            else if (type == MSG_TYPE.LOGIN)
-            {
-                // The 26-token login record (PROTOCOL.md 3.L), read as GuestJoin_Model reads it.
-                string[] t = new string[27];
-                for (int i = 1; i <= 26; i++) t[i] = p.NextTocken();
-                UserInfomation info = GameManager.Instance.Userinfo;
-                info.basic = new UserInfomation_BasicInfo("shop", t[1], t[4], t[19], TargetsName.None,
-                    int.Parse(t[6]), int.Parse(t[7]), Ints(t[17]), Ints(t[18]), t[8], int.Parse(t[21]),
-                    int.Parse(t[20]), 0, false, Login_Type.Guest);
-                info.normalitems = new UserInfomation_NormalItem();
-                foreach (int n in Ints(t[12])) info.normalitems.set_Init(n);
-                info.partsitems = new UserInfomation_PartsItem();
-                info.partsitems.MyAllParts.AddRange(Ints(t[13]));
-                info.partsitems.MyPutOnParts.AddRange(Ints(t[14]));
-                LoggedIn = true;
-            }
-        }
-
-        static int[] Ints(string list)
-        {
-            return list.Split(',').Select(int.Parse).ToArray();
-        }
+    static int[] Ints(string list)
+    {
+        return list.Split(',').Select(int.Parse).ToArray();
     }
 
     /// <summary>
@@ -75,22 +55,19 @@ public class ShopJobsTests : IDisposable
     static GameServer.Account LoggedInLobby(Dictionary<string, string> values)
     {
         GameManager gm = World.Boot(LobbyScene);
-        AccountMaker maker = new GameObject("sign-up").AddComponent<AccountMaker>();
-        Net_ST.I.Register(maker);
-        string pw = Net_ST.I.GetHash("secret").ToString();
-        Net_ST.I.Call_Join(World.NewId("shop"), pw, string.Empty, "q", "a", "google", string.Empty);
-        Assert.True(World.Run(() => !string.IsNullOrEmpty(maker.Uid)), "no join reply");
-
-        GameServer.ServerState state = World.Server.State;
-        GameServer.Account account = state.FindByUid(maker.Uid);
-        state.SetValue(account, "nick", account.Uid);
-        state.SetValue(account, "hero_name", "Ann");
-        state.SetValue(account, "all_parts", "120,343,443,901");
-        state.SetValue(account, "puton_parts", "120,343,443");
-        foreach (KeyValuePair<string, string> v in values) state.SetValue(account, v.Key, v.Value);
-
-        Net_ST.I.Call_Login(maker.Uid, pw, "android_free");
-        Assert.True(World.Run(() => maker.LoggedIn), "no login reply");
+        string[] record = World.SignUp("shop", a =>
+        {
+            GameServer.ServerState seeded = World.Server.State;
+            seeded.SetValue(a, "nick", a.Uid);
+            seeded.SetValue(a, "hero_name", "Ann");
+            seeded.SetValue(a, "all_parts", "120,343,443,901");
+            seeded.SetValue(a, "puton_parts", "120,343,443");
+            foreach (KeyValuePair<string, string> v in values) seeded.SetValue(a, v.Key, v.Value);
+        });
+        AManager.instance.uid = record[0];
+        AdIntegrated.instance.UId = record[0];
+        ReadLogin(record);
+        GameServer.Account account = World.Server.State.FindByUid(record[0]);
 
         // The shop table is a hidden resource: the test gives the catalogue where the loader
         // puts it, then the owned items are loaded as GamePlay_Base.Start does after loading it.

@@ -11,13 +11,6 @@ using Xunit;
 /// </summary>
 public static class SocialScenes
 {
-    /// <summary>Collects what Net_ST hands to it (used only for the join and the login).</summary>
-    public class Receiver : MonoBehaviour_Event
-    {
-        public readonly List<MSG_TYPE> types = new List<MSG_TYPE>();
-        public override void Event(MSG_TYPE _msg_type, object _msg) { types.Add(_msg_type); }
-    }
-
     /// <summary>The shop table rows these jobs read: gold, gem, a normal item and two parts.</summary>
     public static JObject Catalogue()
     {
@@ -45,16 +38,13 @@ public static class SocialScenes
         Title title = null;
         Assert.True(World.Run(() => (title = gm.GetComponent<Title>()) != null && title.startButton != null && title.startButton.gameObject.activeSelf));
 
-        Receiver r = new GameObject("login receiver").AddComponent<Receiver>();
-        Net_ST.I.Register(r);
-        string id = World.NewId("soc");
-        Net_ST.I.Call_Join(id, "pw", "", "q", "a", "google", "");
-        Assert.True(World.Run(() => r.types.Contains(MSG_TYPE.JOIN)));
-        GameServer.Account me = World.Server.State.FindByLoginId(id);
-        World.Server.State.SetValue(me, "nick", nick);
-        World.Server.State.SetValue(me, "target", "Jang");
-        Net_ST.I.Call_Login(me.Uid, "pw", "");
-        Assert.True(World.Run(() => r.types.Contains(MSG_TYPE.LOGIN)));
+        string[] record = World.SignUp("soc", a =>
+        {
+            World.Server.State.SetValue(a, "nick", nick);
+            World.Server.State.SetValue(a, "target", "Jang");
+        });
+        string id = record[1];
+        GameServer.Account me = World.Server.State.FindByUid(record[0]);
 
         AManager.instance.LoadShopData(Catalogue());
         gm.Userinfo.basic = new UserInfomation_BasicInfo(id, me.Uid, nick, "hero", TargetsName.Jang, 0, 0,

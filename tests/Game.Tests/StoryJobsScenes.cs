@@ -10,42 +10,16 @@ using Xunit;
 /// </summary>
 public static class StoryJobsScenes
 {
-    /// <summary>Takes the server replies while the test logs in, as a title screen model would.</summary>
-    public class Receiver : MonoBehaviour_Event
-    {
-        public MSG_TYPE Type = MSG_TYPE.NONE;
-        public MSG_paser Msg;
-
-        public override void Event(MSG_TYPE _msg_type, object _msg)
-        {
-            Msg = _msg as MSG_paser;
-            Type = _msg_type;
-        }
-    }
-
     /// <summary>
     /// A new account made through Net_ST join and login, seeded on the server with the values
     /// given, and the login record read into Userinfo as the game's login does.
     /// </summary>
     public static string Login(GameManager gm, Dictionary<string, string> values)
     {
-        Receiver r = new GameObject("login receiver").AddComponent<Receiver>();
-        Net_ST.I.Register(r);
-        string pw = Net_ST.I.GetHash("pw1234").ToString();
-        Net_ST.I.Call_Join(World.NewId("st"), pw, string.Empty, "q", "a", "google", string.Empty);
-        Assert.True(World.Run(() => r.Type == MSG_TYPE.JOIN), "join: " + r.Type);
-        string uid = r.Msg.NextTocken();
-        lock (World.Server.State.Sync)
+        string[] t = World.SignUp("st", a =>
         {
-            GameServer.Account a = World.Server.State.FindByUid(uid);
             foreach (KeyValuePair<string, string> v in values) a.Values[v.Key] = v.Value;
-        }
-        r.Type = MSG_TYPE.NONE;
-        Net_ST.I.Call_Login(uid, pw, "android");
-        Assert.True(World.Run(() => r.Type == MSG_TYPE.LOGIN), "login: " + r.Type);
-        MSG_paser m = r.Msg;
-        string[] t = new string[26];
-        for (int i = 0; i < t.Length; i++) t[i] = m.NextTocken();
+        });
         int[] stat = System.Array.ConvertAll(t[16].Split(','), int.Parse);
         int[] total = System.Array.ConvertAll(t[17].Split(','), int.Parse);
         TargetsName target = (TargetsName)System.Enum.Parse(typeof(TargetsName), t[14]);
@@ -56,8 +30,7 @@ public static class StoryJobsScenes
         gm.Userinfo.cinemalevel = Newtonsoft.Json.JsonConvert.DeserializeObject<UserInfomation_CinemaLevel>(t[22]);
         gm.Userinfo.Load_NormalItem();
         AManager.instance.uid = t[0];
-        Object.Destroy(r.gameObject);
-        return uid;
+        return t[0];
     }
 
     /// <summary>The shop catalogue (a hidden table): normal items 1-14, two parts.</summary>

@@ -156,6 +156,43 @@ public static class World
         return EngineLoop.RunUntil(condition, maxFrames);
     }
 
+    /// <summary>Keeps the join and login replies while SignUp makes an account.</summary>
+    class SignUpReplies : MonoBehaviour_Event
+    {
+        public MSG_paser join, login;
+
+        public override void Event(MSG_TYPE _msg_type, object _msg)
+        {
+            if (_msg_type == MSG_TYPE.JOIN) join = _msg as MSG_paser;
+            if (_msg_type == MSG_TYPE.LOGIN) login = _msg as MSG_paser;
+        }
+    }
+
+    /// <summary>
+    /// A new account, joined and logged in through Net_ST as the sign-up screens do (jo, then
+    /// login with the password's hash); seed runs on the server's account between the two.
+    /// Returns the 26 tokens of the login record (PROTOCOL.md 3.L): [0] the uid, [1] the login id.
+    /// </summary>
+    public static string[] SignUp(string prefix, Action<GameServer.Account> seed = null)
+    {
+        SignUpReplies replies = new GameObject("sign-up").AddComponent<SignUpReplies>();
+        Net_ST.I.Register(replies);
+        string pass = Net_ST.I.GetHash("pw1234").ToString();
+        Net_ST.I.Call_Join(NewId(prefix), pass, string.Empty, "q", "a", "google", string.Empty);
+        Assert.True(Run(() => replies.join != null), "no join reply");
+        string uid = replies.join.NextTocken();
+        if (seed != null)
+        {
+            lock (Server.State.Sync) seed(Server.State.FindByUid(uid));
+        }
+        Net_ST.I.Call_Login(uid, pass, "android_free");
+        Assert.True(Run(() => replies.login != null), "no login reply");
+        string[] record = new string[26];
+        for (int i = 0; i < record.Length; i++) record[i] = replies.login.NextTocken();
+        UnityEngine.Object.Destroy(replies.gameObject);
+        return record;
+    }
+
     /// <summary>A unique name for accounts made by one test.</summary>
     public static string NewId(string prefix)
     {
