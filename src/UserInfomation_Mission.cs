@@ -117,6 +117,7 @@ public class UserInfomation_Mission {
 
     public void create_KailCheckList()
     {
+        CheckList.Add(TargetsName.Ban , SetMission_Ban());
     }
 
     private CheckMission SetMission_Ban()

@@ -378,10 +378,11 @@ public class OptionJobsTests
     {
         GameManager gm = Boot();
         Account me = LogIn();
-        // An account from before the extra character: no cinema level for her yet.
+        // An account from before the extra character: no cinema level or missions for her yet.
         gm.Userinfo.cinemalevel.create_Cinmea();
         gm.Userinfo.cinemalevel.Level.Remove(ENUM_GROUP.TargetsName.Ban);
         gm.Userinfo.mission.create_CheckList();
+        gm.Userinfo.mission.CheckList.Remove(ENUM_GROUP.TargetsName.Ban);
 
         // Added at boot and called by no code: reached as the editor would.
         gm.GetComponent<kail_open>().Open_Kail();
