@@ -23,6 +23,7 @@ public class PresentAnimation_Manager : SubPanel {
     #region LifeCycle
     void Awake() {
         instance = this;
+        Setting();
 	}
 	
 	/// <summary>

@@ -112,6 +112,7 @@ public static class StoryJobsScenes
         Resources.Register("Prefabs/Panel/MissionCheck Panel", MissionCheckPanel);
         Resources.Register("Prefabs/Panel/Mission Result Panel", MissionResultPanel);
         Resources.Register("Prefabs/Panel/GachaOpen Panel", GachaPanel);
+        Resources.Register("Prefabs/Panel/Gacha Animation Panel", GachaAnimationPanel);
         Resources.Register("Prefabs/Panel/RouteSelect Panel", RoutePanel);
         Resources.Register("Prefabs/Panel/StyleCheck Panel", StyleCheckPanel);
     }
@@ -162,6 +163,21 @@ public static class StoryJobsScenes
         m.iteminfoListView_Normal.m_ListView = GachaList(p, "Normal List/Scroll View");
         m.iteminfoLiveView_Premeium = World.Add<CListView_GachaInfomation_Pre>(p, "Premium List");
         m.iteminfoLiveView_Premeium.m_ListView = GachaList(p, "Premium List/Scroll View");
+        FillAll(p);
+        return p;
+    }
+
+    /// <summary>What PresentAnimation_Manager.Setting looks up to show a drawn part.</summary>
+    static Object GachaAnimationPanel()
+    {
+        GameObject p = EngineLoop.MarkAsPrefab(new GameObject("Gacha Animation Panel"));
+        p.AddComponent<PresentAnimation_Manager>();
+        GameObject item = World.Add<UIPanel>(p, "ItemGet Panel").gameObject;
+        item.AddComponent<NguiAnim>();
+        World.Add<UISprite>(item, "Icon Panel/Item Sprite");
+        foreach (string label in new[] { "Name Label", "Style Label", "Stat Label" })
+            World.Add<UILabel>(item, "Icon Panel/objects/" + label);
+        World.Add<AF_SPRITE_ANI>(p, "Spb Panel/spb");
         FillAll(p);
         return p;
     }
