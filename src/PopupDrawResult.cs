@@ -57,5 +57,6 @@ public class PopupDrawResult : MonoBehaviour
     public void Close()
     {
         gameObject.SetActive(false);
+        PopupDraw.Instance.isOk = true;
     }
 }

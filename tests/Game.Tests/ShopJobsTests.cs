@@ -17,7 +17,8 @@ public class ShopJobsTests : IDisposable
     static JObject Texts()
     {
         return JObject.Parse(@"{ '440': 'bought', '442': 'too few coins', '443': 'too few gems',
-            '445': 'inventory full', '491': 'hearts are full', '490': 'gems received' }");
+            '445': 'inventory full', '491': 'hearts are full', '490': 'gems received',
+            '311': 'gem draw', '312': 'coin draw' }");
     }
 
     public void Dispose()
@@ -776,6 +777,53 @@ public class ShopJobsTests : IDisposable
         finally
         {
             lock (World.Server.State.Sync) World.Server.State.Gacha["premium"] = premium;
+        }
+    }
+
+    [Fact]
+    public void ShopCoinDrawUsesTheCoinTableAndDrawsAgainAfterOkThenCloses()
+    {
+        GameServer.Account account = LoggedInLobby(new Dictionary<string, string> { { "gold", "1000" } });
+        GameServer.GachaTable normal = World.Server.State.Gacha["normal"];
+        GameServer.GachaTable one = new GameServer.GachaTable();
+        one.Entries.Add(new GameServer.GachaEntry(13, 100, 1));
+        lock (World.Server.State.Sync) World.Server.State.Gacha["normal"] = one;
+        try
+        {
+            int draws = Requests("gacha|").Count(r => r.EndsWith("|normal"));
+            Shop shop = OpenShop();
+            // The draw tables (coin, then gem) where PopupDraw.LoadTable puts them once decrypted.
+            JObject coinTable = JObject.Parse("{ '1': { index: '13', itemtype: 'ETC', name: 'coin pouch', pricetype: 'coin', icon: 'coin_icon' } }");
+            JObject gemTable = JObject.Parse("{ '1': { index: '14', itemtype: 'ETC', name: 'gem pouch', pricetype: 'cash', icon: 'cash_icon' } }");
+            typeof(PopupDraw).GetField("jobDrawTable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(PopupDraw.Instance, new[] { coinTable, gemTable });
+            ClickTab(shop, (int)Shop.E_MENUSTATE._ITEM);
+            Component coinDraw = RowOf(shop.grid, ShopDrawItemType, c => ((ItemSlotInfo)c.GetType().GetField("infoItem").GetValue(c)).Name == "GachaCoin");
+            coinDraw.SendMessage("OnClickBuy");
+            Assert.True(World.Run(() => PopupDraw.Instance.infoDrawList != null && PopupDraw.Instance.infoDrawList.Count == 1), "no draw list");
+            Assert.Equal("coin draw", PopupDraw.Instance.gui.title.text);
+            Assert.Equal("coin pouch", PopupDraw.Instance.infoDrawList[0].Name);
+
+            PopupDraw.Instance.OnClickDraw();
+            Assert.True(World.Run(() => PopupDrawResult.Instance != null && PopupDrawResult.Instance.gameObject.activeInHierarchy), "no draw result");
+            World.Settle();
+            Assert.Equal("coin pouch", PopupDrawResult.Instance.gui.itemName.text);
+            Assert.Equal("600", Value(account, "gold"));
+
+            // OK on the result, then a second draw (at the redraw price) and Close.
+            PopupDrawResult.Instance.gui.okButton.OnClick();
+            PopupDraw.Instance.OnClickDraw();
+            Assert.True(World.Run(() => Requests("gacha|").Count(r => r.EndsWith("|normal")) == draws + 2), "no second draw");
+            Assert.True(World.Run(() => PopupDrawResult.Instance.gameObject.activeInHierarchy), "no second result");
+            World.Settle();
+            Assert.Equal("250", Value(account, "gold"));
+            PopupDrawResult.Instance.gui.okButton.OnClick();
+            PopupDraw.Instance.OnClickClose();
+            Assert.False(PopupDraw.Instance.panel.activeSelf);
+        }
+        finally
+        {
+            lock (World.Server.State.Sync) World.Server.State.Gacha["normal"] = normal;
         }
     }
 
