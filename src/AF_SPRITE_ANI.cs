@@ -453,7 +453,7 @@ public class AF_SPRITE_ANI : MonoBehaviour
                 if (rateFrame > 0 && m_nowAnimation.LAYER_ARRAY[layer_i].TICK_ARRAY[nowTick + 1].FRAME > _f)
                 {
                     rateTick = MiddleTick(_tick, m_nowAnimation.LAYER_ARRAY[layer_i].TICK_ARRAY[nowTick + 1], _f);
-                    Check_FrameAni(_module, rateTick, TagFRAME, (int)FLOAT(_f) - _tick.FRAME);
+                    Check_FrameAni(ref _module, rateTick, TagFRAME, (int)FLOAT(_f) - _tick.FRAME);
                     break;
                 }
             }
@@ -581,67 +581,64 @@ public class AF_SPRITE_ANI : MonoBehaviour
                     _colors.Add(color);
                 }
 
-                // Uv and triangles depend only on the module rectangles, so they are built only on
-                // a reset; between resets the vertex count must stay the same or the old triangles
-                // no longer match.
-                if (m_isMeshReset)
+                // Uv follow this render's module, which a frame animation may switch; triangles
+                // are set on the mesh only on a reset, so between resets the vertex count must
+                // stay the same or the old triangles no longer match.
+                if (m_nowAnimation.LAYER_ARRAY[layer_i].IS_TWIST)
                 {
-                    if (m_nowAnimation.LAYER_ARRAY[layer_i].IS_TWIST)
-                    {
-                        Vector2[] uv = new Vector2[]{
-                            new Vector2( _module.L  / m_ResData.img_Width,1 - (_module.T / m_ResData.img_Height)),
-                            new Vector2( _module.R  / m_ResData.img_Width , 1 - (_module.T / m_ResData.img_Height)),
-                            new Vector2( _module.L  / m_ResData.img_Width, 1- (_module.B / m_ResData.img_Height)),
-                            new Vector2( _module.R  / m_ResData.img_Width , 1 - (_module.B / m_ResData.img_Height)),
-                        };
-                        Vector2 center = (uv[0] + uv[3]) /2;
-                        _uv.Add(uv[2]);
-                        _uv.Add(uv[0]);
-                        _uv.Add(center);
+                    Vector2[] uv = new Vector2[]{
+                        new Vector2( _module.L  / m_ResData.img_Width,1 - (_module.T / m_ResData.img_Height)),
+                        new Vector2( _module.R  / m_ResData.img_Width , 1 - (_module.T / m_ResData.img_Height)),
+                        new Vector2( _module.L  / m_ResData.img_Width, 1- (_module.B / m_ResData.img_Height)),
+                        new Vector2( _module.R  / m_ResData.img_Width , 1 - (_module.B / m_ResData.img_Height)),
+                    };
+                    Vector2 center = (uv[0] + uv[3]) /2;
+                    _uv.Add(uv[2]);
+                    _uv.Add(uv[0]);
+                    _uv.Add(center);
 
-                        _uv.Add(uv[1]);
-                        _uv.Add(uv[2]);
-                        _uv.Add(center);
+                    _uv.Add(uv[1]);
+                    _uv.Add(uv[2]);
+                    _uv.Add(center);
 
-                        _uv.Add(uv[3]);
-                        _uv.Add(uv[1]);
-                        // Count / 6 * 4 assumes six indices per four vertices, which holds only
-                        // for plain quads; twist quads add twelve indices for eight vertices.
-                        int ii = _triangles.Count / 6 * 4;
+                    _uv.Add(uv[3]);
+                    _uv.Add(uv[1]);
+                    // Count / 6 * 4 assumes six indices per four vertices, which holds only
+                    // for plain quads; twist quads add twelve indices for eight vertices.
+                    int ii = _triangles.Count / 6 * 4;
 
-                        _triangles.Add(ii);
-                        _triangles.Add(ii + 1);
-                        _triangles.Add(ii + 2);
+                    _triangles.Add(ii);
+                    _triangles.Add(ii + 1);
+                    _triangles.Add(ii + 2);
 
-                        _triangles.Add(ii + 2);
-                        _triangles.Add(ii + 1);
-                        _triangles.Add(ii + 3);
+                    _triangles.Add(ii + 2);
+                    _triangles.Add(ii + 1);
+                    _triangles.Add(ii + 3);
 
-                        _triangles.Add(ii + 4);
-                        _triangles.Add(ii + 5);
-                        _triangles.Add(ii + 6);
+                    _triangles.Add(ii + 4);
+                    _triangles.Add(ii + 5);
+                    _triangles.Add(ii + 6);
 
-                        _triangles.Add(ii + 6);
-                        _triangles.Add(ii + 5);
-                        _triangles.Add(ii + 7);
-                    }
-                    else
-                    {
-                        _uv.Add(new Vector2(_module.L / m_ResData.img_Width, 1 - (_module.T / m_ResData.img_Height)));
-                        _uv.Add(new Vector2(_module.R / m_ResData.img_Width, 1 - (_module.T / m_ResData.img_Height)));
-                        _uv.Add(new Vector2(_module.L / m_ResData.img_Width, 1 - (_module.B / m_ResData.img_Height)));
-                        _uv.Add(new Vector2(_module.R / m_ResData.img_Width, 1 - (_module.B / m_ResData.img_Height)));
+                    _triangles.Add(ii + 6);
+                    _triangles.Add(ii + 5);
+                    _triangles.Add(ii + 7);
+                }
+                else
+                {
+                    _uv.Add(new Vector2(_module.L / m_ResData.img_Width, 1 - (_module.T / m_ResData.img_Height)));
+                    _uv.Add(new Vector2(_module.R / m_ResData.img_Width, 1 - (_module.T / m_ResData.img_Height)));
+                    _uv.Add(new Vector2(_module.L / m_ResData.img_Width, 1 - (_module.B / m_ResData.img_Height)));
+                    _uv.Add(new Vector2(_module.R / m_ResData.img_Width, 1 - (_module.B / m_ResData.img_Height)));
 
-                        int ii = _triangles.Count / 6 * 4;
+                    int ii = _triangles.Count / 6 * 4;
 
-                        _triangles.Add(ii);
-                        _triangles.Add(ii + 1);
-                        _triangles.Add(ii + 2);
+                    _triangles.Add(ii);
+                    _triangles.Add(ii + 1);
+                    _triangles.Add(ii + 2);
 
-                        _triangles.Add(ii + 2);
-                        _triangles.Add(ii + 1);
-                        _triangles.Add(ii + 3);
-                    }
+                    _triangles.Add(ii + 2);
+                    _triangles.Add(ii + 1);
+                    _triangles.Add(ii + 3);
                 }
             }
 
@@ -661,9 +658,9 @@ public class AF_SPRITE_ANI : MonoBehaviour
 
         mesh.vertices = _vertices.ToArray();
         mesh.colors32 = _colors.ToArray();
+        mesh.uv = _uv.ToArray();
         if (m_isMeshReset == true)
         {
-            mesh.uv = _uv.ToArray();
             mesh.triangles = _triangles.ToArray();
 
             mesh.name = "Plane";
@@ -689,7 +686,7 @@ public class AF_SPRITE_ANI : MonoBehaviour
     }
 
     // 짧은 기간에 Update Frame 처러(프레임 별 Frame 누락 처리)
-    private void Check_FrameAni(AF_SPRITE_DATA.MODULE _module, AF_SPRITE_DATA.TICK rateTick, int _id, int _overFrame)
+    private void Check_FrameAni(ref AF_SPRITE_DATA.MODULE _module, AF_SPRITE_DATA.TICK rateTick, int _id, int _overFrame)
     {
         if (rateTick == null) return;
         // TagFRAME packs mode * 1000000 + count * 1000 + step, e.g. 1005002 is mode 1, 5 frames, 2
