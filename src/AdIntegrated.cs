@@ -166,6 +166,11 @@ public class AdIntegrated : MonoBehaviour_Event
 
         bool isTNKInitSuccess = InitTNK();
 
+        if (!isNASInitSuccess || !isTNKInitSuccess)
+        {
+            return false;
+        }
+
         IsAllInitialized = true;
 
         return true;
