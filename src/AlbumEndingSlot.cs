@@ -94,10 +94,11 @@ public class AlbumEndingSlot : MonoBehaviour
 				string docsPath = AManager.getPathForDocumentsFile(path + illrustTextureName + ".unity3d");
 				Debug.logger.Log(docsPath);
 				
-				// WWW is read at once without yielding, so the bundle must already exist in the
-				// documents folder.
+				// The WWW is waited on here without yielding, and the bundle must already exist in
+				// the documents folder.
 				using (WWW data = new WWW(docsPath))
 				{
+					while (!data.isDone) { }
 					if( !(string.IsNullOrEmpty(data.error)) )
 					{
 						Debug.LogError("Error");
@@ -129,6 +130,7 @@ public class AlbumEndingSlot : MonoBehaviour
 			
 			using (WWW data = new WWW(docsPath))
 			{
+				while (!data.isDone) { }
 				if( !(string.IsNullOrEmpty(data.error)) )
 				{
 					Debug.LogError("Error");
