@@ -69,7 +69,6 @@ public class AttendanceObject : MonoBehaviour_Event
 		case MSG_TYPE.PUBLIC_VALUE:
 			Debug.Log("[login_goods]:" + (_msg as MSG_paser).GetText());
 			Parse (_msg as MSG_paser);
-			Net_ST.I.Call_PublicValue ("login_goods");
 			Net_ST.I.Call_PrivateValGet ("login_combo");
 			break;
 			
