@@ -114,7 +114,7 @@ public class Avata_Manager : MonoBehaviour
     public void setEquip(PartsSlotInfo info, ref IDictionary<ITEMTYPE, PartsSlotInfo> data, Mode mode = 0)
     {
         Debug.logger.Log(info.Idx + " / " + info.itemtype);
-        if (data.ContainsKey(info.itemtype))
+        if (data.ContainsKey(info.itemtype) && StatInfomation != null)
         {
             // Must run before the slot is overwritten on the next line, which drops the old part.
             StatInfomation.set_MinusStat(data[info.itemtype]);
