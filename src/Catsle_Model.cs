@@ -155,8 +155,8 @@ public class Catsle_Model : MonoBehaviour_Event
         {
             // Only one event panel at a time; when EventObject.instance exists nothing is added.
             GameObject go = Resources.Load<GameObject>("Prefabs/Panel/Event Panel");
-            NGUITools.AddChild(Catsle_Control.instance.gameObject, go);
-            go.transform.localPosition = VVector3.GetVector3(0, -11, 0);
+            GameObject child = NGUITools.AddChild(Catsle_Control.instance.gameObject, go);
+            child.transform.localPosition = VVector3.GetVector3(0, -11, 0);
             Resources.UnloadUnusedAssets();
         }
         yield return null;
