@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
@@ -113,10 +114,15 @@ class Catsle_UI_Temp_Temp : MonoBehaviour
         string file = AManager.getPathForDocumentsFile(folder + arr[random] + ".unity3d");
         Debug.logger.Log(file);
 
-        // The WWW object is read without waiting for it to finish, so this depends on local file
-        // loads completing at once.
+        StartCoroutine(LoadImage(file, arr[0]));
+    }
+
+    private IEnumerator LoadImage(string file, string first)
+    {
+        // The WWW object is read only after it has finished loading.
         using (WWW www = new WWW(file))
         {
+            yield return www;
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogError("Error");
@@ -130,7 +136,7 @@ class Catsle_UI_Temp_Temp : MonoBehaviour
         }
         // The effect is shown only for the first background. This compares the texture's own name,
         // so the asset inside the bundle must carry that same name.
-        if (gui.BG.mainTexture.name.Equals(arr[0]))
+        if (gui.BG.mainTexture.name.Equals(first))
             gui.effect.gameObject.SetActive(true);
         else
             gui.effect.gameObject.SetActive(false);
