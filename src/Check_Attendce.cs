@@ -148,9 +148,9 @@ public class Check_Attendce : MonoBehaviour
 		GetComponent<Animation>().Play();
 		thisPanel.enabled = true;
 		touchPanel.enabled = false;
-		// Throws when no cell is in state 2, because no handler is attached and the delegate is
-		// null.
-		checkPlaying();
+		// When no cell is in state 2, no handler is attached and the delegate is null, so no
+		// animation is played.
+		if (checkPlaying != null) checkPlaying();
 		yield return new WaitForSeconds(1.3f);
 		// The board can only be closed by touch after the intro animation and the check animation
 		// have had time to play.
