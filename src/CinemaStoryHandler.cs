@@ -256,6 +256,7 @@ public class CinemaStoryHandler : MonoBehaviour_Event
 	
 	public void set_OpenBook(int chid,int scid,bool usepen)
 	{
+		bookEventType = CinemaStoryHandler.BOOK_EVENTTYPE.NONE;
 		if(usepen==true && scid==1 )
 		{
 			bookinfo.chapterIdx = chid;
