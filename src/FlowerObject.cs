@@ -88,7 +88,7 @@ public class FlowerObject : MonoBehaviour
         FlowerCatch_Control.instance.PlayHitEffect(transform.localPosition);
 
         UILabel pt = FlowerCatch_Control.instance.getPointLabel();
-        pt.transform.position = transform.localPosition;
+        pt.transform.position = transform.position;
 
         pt.text = point.ToString();
         pt.gameObject.SetActive(true);
