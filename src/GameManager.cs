@@ -234,7 +234,7 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Hands out the first idle effect from the pool. Returns null when all of them are playing,
-    /// and the caller in Update calls Play on the result without checking.
+    /// and the caller in Update then plays no effect for that tap.
     /// </summary>
     ParticleSystem getClickEffect(Vector3 to)
     {
@@ -274,7 +274,9 @@ public class GameManager : MonoBehaviour
                 {
                     // Z is set to 0 so the effect sits on the 2D plane whatever depth the camera
                     // conversion gives.
-                    getClickEffect(VVector3.GetVector3(temp.x, temp.y, 0)).Play();
+                    ParticleSystem effect = getClickEffect(VVector3.GetVector3(temp.x, temp.y, 0));
+                    if (effect != null)
+                        effect.Play();
                 }
                 
                 if (baseui != null)
