@@ -360,9 +360,8 @@ public class GuardGame_UI : MonoBehaviour
 		if(state)
 		{
 			set_UserBasic();
-			// Grades come from slider value: C is 0.3 or below, B is 0.31 to 0.8, and A is 0.81 or
-			// above. A value between 0.3 and 0.31, or between 0.8 and 0.81, matches no branch and
-			// keeps the previous round's grade and rewards.
+			// Grades come from slider value: C is 0.3 or below, B is above 0.3 and below 0.81, and
+			// A is 0.81 or above.
 			if(lovelySlider.value <= 0.3f)
 			{
 				resultclass.spriteName = "result_C";
@@ -373,7 +372,7 @@ public class GuardGame_UI : MonoBehaviour
 				rewardadd1 = UnityEngine.Random.Range(5,15);
 				rewardadd2 = UnityEngine.Random.Range(5,15);
 			}
-			else if(lovelySlider.value >= 0.31f && lovelySlider.value <= 0.8f)
+			else if(lovelySlider.value < 0.81f)
 			{
 				resultclass.spriteName = "result_B";
 				resultclass.MakePixelPerfect();
@@ -381,7 +380,7 @@ public class GuardGame_UI : MonoBehaviour
 				rewardadd1 = UnityEngine.Random.Range(16,30);
 				rewardadd2 = UnityEngine.Random.Range(16,30);
 			}
-			else if(lovelySlider.value >= 0.81f)
+			else
 			{
 				resultclass.spriteName = "result_A";
 				resultclass.MakePixelPerfect();

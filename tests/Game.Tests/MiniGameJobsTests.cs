@@ -64,6 +64,25 @@ public class MiniGameJobsTests
     }
 
     [Fact]
+    public void GuardGameEndingAtTheTopOfTheBRangeSavesBRewards()
+    {
+        GuardGame_Control game = OpenGuardGame(out GameManager gm, out GameServer.Account account);
+        game.MODEL.UI.startButton.OnClick();
+        Assert.True(World.Run(() => game.isPlay), "the game did not start");
+
+        // Between grade B (up to 0.8) and grade A (from 0.81): still a B, not last round's (zero) rewards.
+        game.MODEL.UI.lovelySlider.value = 0.805f;
+        int before = World.Server.ReceivedRequests().Count;
+        Assert.True(World.Run(() => World.Server.ReceivedRequests().Skip(before).Any(r => r.StartsWith("se|") && r.Contains("|totalvalue|"))), "the result was not saved");
+        World.Settle();
+        Assert.False(game.isPlay);
+        UserInfomation_BasicInfo basic = gm.Userinfo.basic;
+        Assert.InRange(basic.Coins, 131, 179);   // grade B: 31..79 coins
+        Assert.Equal(basic.Coins.ToString(), Value(account, "gold"));
+        Assert.InRange(basic.CharmValue, 10 + 16, 10 + 29);   // grade B: 16..29 charm
+    }
+
+    [Fact]
     public void GuardGameWithTooFewHeartsDoesNotStart()
     {
         GuardGame_Control game = OpenGuardGame(out GameManager gm, out GameServer.Account account);
