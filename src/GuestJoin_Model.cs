@@ -118,6 +118,9 @@ public class GuestJoin_Model : MonoBehaviour_Event
           {
             Debug.LogError("기본정보 파싱중 오류 발생.");
             KakaoLinkManager.GetInstance().toastMessage("Error");
+            ScreenManager.Instance.EndLoading();
+            GuestJoin_Manager.instance.UI.SetLoginButton(true);
+            return;
           }
 
           AManager.GetManager().Userinfo.basic.Beauty_List.Clear();

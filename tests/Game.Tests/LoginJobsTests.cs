@@ -162,6 +162,27 @@ public class LoginJobsTests : System.IDisposable
         Assert.Equal("TITLE", Application.loadedLevelName);
     }
 
+    [Fact]
+    public void AGuestLoginReplyThatDoesNotParseEndsTheLoadingAndReenablesTheLoginButton()
+    {
+        Title title = LoginScenes.BootToTitle();
+        Account a = Seed(World.NewId("g"), "secret1", "Mina", "none");
+        World.Server.State.SetValue(a, "inven_max", string.Empty);   // stored without an inventory size
+        int mark = World.Server.ReceivedRequests().Count;
+
+        GuestJoin_Manager panel = OpenGuestLogin(title);
+        panel.UI.idInput.value = a.LoginId;
+        panel.UI.pwInput.value = "secret1";
+        UIButton login = LoginScenes.Find<UIButton>(panel.UI, "buttons/login");
+        login.OnClick();
+
+        Until(() => Sent(Since(mark), "login|" + a.Uid + "|") && login.enabled
+            && !ScreenManager.Instance.panelObj.activeSelf, "the failed login did not end");
+        World.Settle();
+        Assert.Null(GameManager.Instance.Userinfo.basic);
+        Assert.Equal("TITLE", Application.loadedLevelName);
+    }
+
     /// <summary>J4 up to the id check: the login panel's create button, both consents, the id.</summary>
     static GuestCreate_Manager SignUp(Title title, string id)
     {
