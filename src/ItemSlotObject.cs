@@ -244,6 +244,7 @@ public class ItemSlotObject : MonoBehaviour_Event
             if (AManager.GetManager().Userinfo.normalitems.Remove_NormalItem(ref infodata.Idx, 1))
             {
                 ItemSlotInfo _info = infodata;
+                _info.Count--;
                 WriteItemData(_info, _info.Arraypos);
                 AManager.GetManager().SubMenuPop(ENUM_GROUP.SUBMENU.UNKNOW);
                 AManager.JsonSerialize<UserInfomation_NormalItem>(AManager.GetManager().Userinfo.normalitems, AManager.NORMALITEM_PATH);
