@@ -22,7 +22,7 @@ public class Language_SpriteText : MonoBehaviour
 	void Start ()
 	{
 		if(sprite != null && 
-			Application.systemLanguage == SystemLanguage.Korean)
+			Application.systemLanguage == SystemLanguage.Japanese)
 		{
 			// Only a sprite name containing "korean" changes. Any other name is left as it is.
 			sprName = sprName.Replace("korean","japanese");
