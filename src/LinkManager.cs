@@ -80,9 +80,9 @@ public class LinkManager : MonoBehaviour_Event
         {
             return;
         }
-        // Cleared before dispatch and set again only in Event, so exactly one request is
-        // outstanding at a time; any server message, including socket state changes, reopens the
-        // gate.
+        // Cleared before dispatch and set again in Event (or at once when nothing is sent), so
+        // exactly one request is outstanding at a time; any server message, including socket
+        // state changes, reopens the gate.
         isOk = false;
         // The loading cover stays up until isOk turns true again, which blocks further clicks for
         // the duration of the request.
@@ -114,14 +114,13 @@ public class LinkManager : MonoBehaviour_Event
             case MSG_TYPE.VALUE_GET: Net_ST.I.Call_PrivateValGet(dict["V_Name"]); break;
             case MSG_TYPE.VALUE_SET:
                 // "Order" takes precedence over the V_Name/Value pair when both are present; with
-                // neither, nothing is sent and the gate stays closed until the next server
-                // message.
+                // neither, nothing is sent and the gate is reopened at once.
                 if (dict.ContainsKey("Order")) {
                     Net_ST.I.Call_PrivateValSet(dict["Order"]); break;
                 } else if (dict.ContainsKey("V_Name") && dict.ContainsKey("Value")) {
                     Net_ST.I.Call_PrivateValSet(dict["V_Name"], dict["Value"]); break;
                 } else {
-                    Debug.logger.Log("No Key"); break;
+                    Debug.logger.Log("No Key"); isOk = true; break;
                 }
 
             case MSG_TYPE.VALUE_ADD: Net_ST.I.Call_PrivateValAdd(dict["V_Name"], dict["Value"]); break;
