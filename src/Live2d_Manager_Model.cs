@@ -119,8 +119,8 @@ public class Live2d_Manager_Model : MonoBehaviour
 
     public void ObjectView(bool state)
     {
-        // The state argument is ignored; this always fades out.
-        VIEW.Fade(false);
+        // Fades in when state is true, out when false.
+        VIEW.Fade(state);
     }
 
     public virtual void Release()
