@@ -361,7 +361,9 @@ public class MyRoom : MonoBehaviour
 		OnClickReset ();
 
 		if (AManager.GetManager ().SceneStack.Peek ().queuePanel.Count > 0) {
-			if (AManager.GetManager ().SceneStack.Peek ().queuePanel.Contains(ENUM_GROUP.SUBMENU.STORYMODE)) {
+			if (!AManager.GetManager ().SceneStack.Peek ().queuePanel.Contains(ENUM_GROUP.SUBMENU.STORYMODE)) {
+				Release ();
+			} else {
 				Live2d_Manager.instance.Live2dAvatar.SetActive (false);
 				yield return StartCoroutine(Parent.storyOpen ());
 				Release ();
