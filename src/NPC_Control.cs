@@ -265,6 +265,7 @@ public class NPC_Control : MonoBehaviour {
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogError("Error");
+                return;
             }
 
             npcTexture1.mainTexture = www.assetBundle.mainAsset as Texture;
@@ -294,6 +295,7 @@ public class NPC_Control : MonoBehaviour {
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogError("Error");
+                return;
             }
 
             npcTexture2.mainTexture = www.assetBundle.mainAsset as Texture;
@@ -340,6 +342,7 @@ public class NPC_Control : MonoBehaviour {
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogError("Error");
+                return;
             }
 
             npcTexture2.mainTexture = www.assetBundle.mainAsset as Texture;
@@ -390,14 +393,18 @@ public class NPC_Control : MonoBehaviour {
         Debug.logger.Log(fileName);     
         using (WWW www = new WWW(fileName))
         {
+            yield return www;
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogError("Error");
             }
 
-            bodytex = www.assetBundle.mainAsset as Texture;
+            if (www.assetBundle != null)
+            {
+                bodytex = www.assetBundle.mainAsset as Texture;
 
-            www.assetBundle.Unload(false);
+                www.assetBundle.Unload(false);
+            }
         }
 
         Texture headtex = null;
@@ -407,14 +414,18 @@ public class NPC_Control : MonoBehaviour {
 		Debug.logger.Log(fileName);			
         using( WWW www = new WWW(fileName))
 		{
+			yield return www;
 			if (string.IsNullOrEmpty(www.error) == false)
 			{
 				Debug.LogError("Error");		
 			}			
 
-            headtex = www.assetBundle.mainAsset as Texture;
-			
-			www.assetBundle.Unload(false); 		
+            if (www.assetBundle != null)
+            {
+                headtex = www.assetBundle.mainAsset as Texture;
+
+                www.assetBundle.Unload(false);
+            }
 		}
 
 
