@@ -247,13 +247,13 @@ public class Net_ST
 	public void Call_MailSand(string _fNum, string _sanderName, string _title, string _text, string _data)
 	{
 		m_netType = MSG_TYPE.MAIL_SAND;
-		Sand("m_s||" + _fNum + "|" + _sanderName + "|" + _title + "|" + _text + "|" + _data);
+		Sand("m_s||" + _fNum + "|" + CPC(_sanderName) + "|" + CPC(_title) + "|" + CPC(_text) + "|" + _data);
 	}
 
 	public void Call_MailSand_Nick(string _receiverName, string _sanderName, string _title, string _text, string _data)
 	{
 		m_netType = MSG_TYPE.MAIL_SAND;
-		Sand("m_s_nick||" + _receiverName + "|" + _sanderName + "|" + _title + "|" + _text + "|" + _data);
+		Sand("m_s_nick||" + _receiverName + "|" + CPC(_sanderName) + "|" + CPC(_title) + "|" + CPC(_text) + "|" + _data);
 	}
 
 	public void Call_SocialFriendCheck(string _friends)

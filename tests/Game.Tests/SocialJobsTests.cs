@@ -221,6 +221,11 @@ public class SocialJobsTests
         Assert.Equal("m:see you", sent.Title);
         Assert.Equal(me.Uid, sent.SenderUid);
         Assert.True(World.Run(() => !memo.gameObject.activeSelf));
+        // A memo holding the field separator arrives whole.
+        slot.memoButton.OnClick();
+        memo.memoInput.value = "a|b";
+        memo.sendButton.OnClick();
+        Assert.True(World.Run(() => State.MailsOf(other.Uid).Any(m => m.Title == "m:a|b")));
 
         slot.deleteButton.OnClick();
         Yes();
