@@ -73,8 +73,8 @@ public class NguiAnim : NguiAnimSystem
 		{
 			nGUIMoveIn.tween = TweenPosition.Begin( gameObject, 1f, Vector3.zero );
 			// Begin's target is overwritten here; the tween runs from the fromPosition object's
-			// world position to the saved local position.
-			nGUIMoveIn.tween.from = nGUIMoveIn.fromPosition.position;
+			// position, taken into the parent's local space, to the saved local position.
+			nGUIMoveIn.tween.from = transform.parent != null ? transform.parent.InverseTransformPoint( nGUIMoveIn.fromPosition.position ) : nGUIMoveIn.fromPosition.position;
 			nGUIMoveIn.tween.to = oriVec3;
 			nGUIMoveIn.tween.animationCurve = nGUIMoveIn.curve;
 			nGUIMoveIn.tween.duration = nGUIMoveIn.Time;
@@ -101,7 +101,7 @@ public class NguiAnim : NguiAnimSystem
 			// Starts from the current local position, so an exit that begins partway through an
 			// entrance does not jump.
 			nGUIMoveOut.tween.from = transform.localPosition;
-			nGUIMoveOut.tween.to = nGUIMoveOut.fromPosition.position;
+			nGUIMoveOut.tween.to = transform.parent != null ? transform.parent.InverseTransformPoint( nGUIMoveOut.fromPosition.position ) : nGUIMoveOut.fromPosition.position;
 			nGUIMoveOut.tween.steeperCurves = true;
 			nGUIMoveOut.tween.animationCurve = nGUIMoveOut.curve;
 			nGUIMoveOut.tween.duration = nGUIMoveOut.Time;
@@ -167,6 +167,8 @@ public class NguiAnim : NguiAnimSystem
 		if( nGUIScaleOut.Enable )
 		{
 			nGUIScaleOut.tween = TweenScale.Begin<TweenScale>( transform.gameObject, 1f );
+			nGUIScaleOut.tween.from = transform.localScale;
+			nGUIScaleOut.tween.to = Vector3.zero;
 			nGUIScaleOut.tween.animationCurve = nGUIScaleOut.curve;
 			nGUIScaleOut.tween.duration = nGUIScaleOut.Time;
 			nGUIScaleOut.tween.delay = nGUIScaleOut.Delay;
