@@ -88,8 +88,11 @@ public class ObjectPooling : MonoBehaviour {
 		
 		if(willGrow)
 		{
-			// Grown objects are not parented or rescaled like the initial ones.
+			// Grown objects are parented and rescaled like the initial ones.
+			GameObject _parent = GameObject.Find("objectpool Panel");
 			GameObject obj = (GameObject)Instantiate(pooledObject);
+			obj.transform.parent = _parent.transform;
+			obj.transform.localScale = VVector3.GetVector3(1,1,1);
 
 			pooledObjects.Add(obj);
 			return obj;
