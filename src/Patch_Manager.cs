@@ -86,9 +86,9 @@ public class Patch_Manager : MonoBehaviour
 
 	public string[] SplitCsvRow(string csvtext)
 	{
-		string[] splitTxt = { "\r\n" };
+		string[] splitTxt = { "\r\n", "\n" };
 		List<string> splitedTexts = csvtext.Split(splitTxt, System.StringSplitOptions.None).ToList();
-		splitedTexts.RemoveRange(0, 2);
+		splitedTexts.RemoveRange(0, Math.Min(2, splitedTexts.Count));
 		return splitedTexts.ToArray();
 	}
 
