@@ -20,6 +20,7 @@ public class Patch_Model : MonoBehaviour_Event
 	private float timer = 0;
 	private bool _isDownload = false;
 	private int _patchCount = 0;
+	private Coroutine _downloadRoutine = null;
 
 	private void Awake()
 	{
@@ -179,7 +180,8 @@ public class Patch_Model : MonoBehaviour_Event
 			_isDownload = true;
 			
 			PatchHeader data = requestPath[_patchCount];
-			yield return StartCoroutine(download(data));
+			_downloadRoutine = StartCoroutine(download(data));
+			yield return _downloadRoutine;
 		}
 		else
 		{
@@ -205,7 +207,8 @@ public class Patch_Model : MonoBehaviour_Event
 			{
 				Debug.LogWarning("에러난놈 :" + www.url);
 				StopCoroutine(download(header));
-				yield return StartCoroutine(download(header));
+				_downloadRoutine = StartCoroutine(download(header));
+				yield return _downloadRoutine;
 				yield break;
 			}
 
@@ -239,6 +242,14 @@ public class Patch_Model : MonoBehaviour_Event
 			cache.Write(www.bytes, 0, www.bytes.Length);
 			cache.Close();
 
+			// The wait comes before the count and the table change, so a download stopped here
+			// is fetched again on reconnect.
+			if (header.filename.Contains(".zip"))
+			{
+				UI.set_DescLabel("Decompressing...");
+				yield return new WaitForSeconds(0.2f);
+			}
+
 			_patchCount++;
 			UI.set_CountLabel(_patchCount, requestPath.Count);
 
@@ -253,9 +264,6 @@ public class Patch_Model : MonoBehaviour_Event
 
 			if (header.filename.Contains(".zip"))
 			{
-				UI.set_DescLabel("Decompressing...");
-				yield return new WaitForSeconds(0.2f);
-
 				AManager.instance.DeCompression(inst.getPathForDocumentsFile(header.dirpath + "/" + header.filename), inst.getPathForDocumentsFile(header.dirpath));
 
 				inst.JsonSerialize(myPatchTable, AManager.PATCH_PATH);
@@ -294,7 +302,7 @@ public class Patch_Model : MonoBehaviour_Event
 				{
 					AManager.NETWORK_MODE = false;
 
-					Patch_Manager.instance.StopCoroutine(downloadNextRes());
+					if (_downloadRoutine != null) StopCoroutine(_downloadRoutine);
 					KakaoLinkManager.GetInstance().toastMessage("Disconnect");
 				}
 				else if (!AManager.NETWORK_MODE && Application.internetReachability != NetworkReachability.NotReachable)
