@@ -227,13 +227,15 @@ public class PlayManager_Model : MonoBehaviour
         Texture tex = null;
         string folder = "Character/";
 
-        string fileName = AManager.getPathForDocumentsFile(folder + path + GetCommand(_id.ToString(), "param2") + ".unity3d");
+        string fileName = AManager.getPathForDocumentsFile((path.StartsWith(folder) ? string.Empty : folder) + path + GetCommand(_id.ToString(), "param2") + ".unity3d");
         Debug.logger.Log(fileName);
         using (WWW www = new WWW(fileName))
         {
+            yield return www;
             if (!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogError("Error");
+                yield break;
             }
             tex = www.assetBundle.mainAsset as Texture;
 		    www.assetBundle.Unload(false);
