@@ -151,7 +151,7 @@ public class PopupManager : MonoBehaviour {
 			}
 	
 			yesbtn.onClick.Clear();
-			yesbtn.onClick.Add(callback);
+			EventDelegate.Add(yesbtn.onClick, callback, true);
 		
 			nobtn.onClick.Clear();
 		
@@ -258,13 +258,18 @@ public class PopupManager : MonoBehaviour {
 	
 	IEnumerator WaitClose()
 	{
+		GameObject closing = popup;
 		yield return new WaitForSeconds(0.15f);
-		TweenAlpha.Begin(popup, 0.3f, 0f);
-		// Popping leaves the stack empty for the next AddPopup; the Escape flag is reset and the
-		// title start button is re-enabled when a Title exists.
-		Destroy((GameObject)PopupStack.Pop());
-		popup = null;
-		p = null;
+		// Popping leaves the stack empty for the next AddPopup, unless AddPopup has already
+		// replaced the closing popup; the Escape flag is reset and the title start button is
+		// re-enabled when a Title exists.
+		if(popup == closing)
+		{
+			TweenAlpha.Begin(popup, 0.3f, 0f);
+			Destroy((GameObject)PopupStack.Pop());
+			popup = null;
+			p = null;
+		}
 		AManager.isEscButton = false;
 		if(GameManager.Instance.GetComponent<Title>() != null)
 		{

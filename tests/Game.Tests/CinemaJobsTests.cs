@@ -125,6 +125,9 @@ public class CinemaJobsTests : IDisposable
         Assert.Equal(0, (int)jang["playScene"]);
         Assert.Equal("5", ServerValue("pen"));
 
+        // A quick second tap on Use before the popup closes sends no second pen request.
+        int before = World.Server.ReceivedRequests().Count(r => r.StartsWith("se|") && r.Contains("|pen|"));
+        ClickYes();
         ClickYes();
         // Chapter 1 scene 2 costs 3 pens.
         Assert.True(World.Run(() => ServerValue("pen") == "2"));
@@ -134,6 +137,7 @@ public class CinemaJobsTests : IDisposable
         Said("Next morning.");
         Assert.Equal("2", Cinema_Manager.instance.penLabel.text);
         World.Settle();
+        Assert.Equal(before + 1, World.Server.ReceivedRequests().Count(r => r.StartsWith("se|") && r.Contains("|pen|")));
         Assert.Equal(new[] { "See you tomorrow.", "Next morning." }, Cinema_Manager.instance.TextReviewList.Select(t => t.Msg));
         Assert.Empty(EngineLoop.Exceptions);
     }
