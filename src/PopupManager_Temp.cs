@@ -119,8 +119,8 @@ public class PopupManager_Temp : MonoBehaviour
                 yesBtn.transform.FindChild("Label").GetComponent<UILabel>().text = use;
                 noBtn.transform.FindChild("Label").GetComponent<UILabel>().text = cancel;
                 yesBtn.onClick.Clear();
-                // A null callback is added without a check here.
-                yesBtn.onClick.Add(callback);
+                // The use callback runs once, so a second tap does nothing.
+                EventDelegate.Add(yesBtn.onClick, callback, true);
                 noBtn.onClick.Clear();
                 if (nextcallback == null)
                 {
@@ -219,7 +219,9 @@ public class PopupManager_Temp : MonoBehaviour
 
     IEnumerator WaitClose()
     {
+        GameObject closing = popup;
         yield return new WaitForSeconds(0.15f);
+        if (popup != closing) { AManager.isEscButton = false; yield break; }
         TweenAlpha.Begin(popup,0.3f,0);
         // The window is destroyed right after the fade starts, so the fade is cut off.
         Destroy(PopupStack.Pop());
