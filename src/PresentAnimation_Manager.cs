@@ -131,7 +131,7 @@ public class PresentAnimation_Manager : SubPanel {
         }
 
         gachaAni.gameObject.SetActive(false);
-        StartCoroutine((AManager.GetManager().baseUI as GamePlay_Base).Camera_Collider(0.5f));
+        AManager.GetManager().baseUI.StartCoroutine((AManager.GetManager().baseUI as GamePlay_Base).Camera_Collider(0.5f));
         isAnimationPlaying = false;
         // 패널 숨기기
         gameObject.SetActive(false);
@@ -165,7 +165,7 @@ public class PresentAnimation_Manager : SubPanel {
     /// </summary>
     public override void Open()
     {
-        StartCoroutine((AManager.GetManager().baseUI as GamePlay_Base).Camera_Collider(5f));
+        AManager.GetManager().baseUI.StartCoroutine((AManager.GetManager().baseUI as GamePlay_Base).Camera_Collider(5f));
         isAnimationPlaying = true;
     }
 	/// <summary>
