@@ -140,6 +140,7 @@ public class PresentSlotObject : MonoBehaviour_Event {
 
     public void Set_Slot(Present_Model.Save_Items info, int _index)
     {
+        slotType = info.itemtype;
         itemIconSprite.atlas = Present_Control.instance.partsAtlas[info.itemtype];
         itemIconSprite.spriteName = info.iconname;
         countLabel.text = "x" + info.cnt;
