@@ -408,7 +408,9 @@ public class Present_Model : MonoBehaviour_Event
 					break;
 				}
 			}
-			deletemailBuilder.Remove (deletemailBuilder.Length - 1, 1);
+			if (deletemailBuilder.Length > 0) {
+				deletemailBuilder.Remove (deletemailBuilder.Length - 1, 1);
+			}
 			Debug.Log (deletemailBuilder.ToString ());
 			AManager.GetManager ().Userinfo.mailCount -= delCnt;
 			CONTROL.headerItems.RemoveAll (x => x.type != ENUM_GROUP.ITEMTYPE.PACKAGE);
@@ -445,7 +447,9 @@ public class Present_Model : MonoBehaviour_Event
 					break;
 				}
 			}
-			deletemailBuilder.Remove (deletemailBuilder.Length - 1, 1);
+			if (deletemailBuilder.Length > 0) {
+				deletemailBuilder.Remove (deletemailBuilder.Length - 1, 1);
+			}
 			Debug.Log (deletemailBuilder.ToString ());
 			AManager.GetManager ().Userinfo.mailCount -= delCnt;
 			CONTROL.headerItems.RemoveAll (x => x.type == ENUM_GROUP.ITEMTYPE.ETC);
@@ -530,6 +534,10 @@ public class Present_Model : MonoBehaviour_Event
 			string url = urlBuilder.Remove (0, 1).ToString ();
 			Net_ST.I.Register (this);
 			Net_ST.I.Call_PrivateValSet (url);
+		} else if (this.isPen) {
+			this.isPen = false;
+			this.penAmount = 0;
+			Net_ST.I.Call_PrivateValSet ("pen", AManager.instance.basic.Pen.ToString ());
 		} else {
 			AManager.GetManager ().SubMenuPop (ENUM_GROUP.SUBMENU.UNKNOW);
 			BBS_Control.instance.presentView.Reset (ref Present_Control.instance.headerItems);

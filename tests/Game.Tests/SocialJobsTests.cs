@@ -93,6 +93,32 @@ public class SocialJobsTests
     }
 
     [Fact]
+    public void ReceivingAPenPackageSavesThePensAndReceiveAllLeavesItAlone()
+    {
+        GameServer.Account me = Lobby(World.NewId("me"));
+        lock (State.Sync) State.Mails.RemoveAll(m => m.OwnerUid == me.Uid);   // no attendance gold: the package alone
+        State.AddMail(me.Uid, "", "", "i:event", "", "1:2,1:3");
+        Newtonsoft.Json.Linq.JObject shop = Catalogue();
+        shop["1"] = Newtonsoft.Json.Linq.JObject.Parse("{ 'name': 'Pen', 'icon': 'pen', 'add': '1' }");
+        AManager.instance.LoadShopData(shop);
+        Present_Control box = OpenPresentBox();
+        Present_Model.Save_HeaderItem package = Assert.Single(box.headerItems);
+
+        box.UI.onClicked_AllRecived();
+        Yes();
+        World.Settle();
+        Assert.Equal(package.mailId, Assert.Single(box.headerItems).mailId);
+
+        int mark = Mark();
+        PresentSlotObject slot = Assert.Single(Rows<PresentSlotObject>(BBS_Control.instance.presentView));
+        slot.transform.FindChild("Recived Button").GetComponent<UIButton>().OnClick();
+        Yes();
+        Assert.True(World.Run(() => State.GetValue(me, "pen") == "10"));   // 5 + 2 + 3
+        Assert.Equal(new[] { "m_d|" + package.mailId, "se|pen|10" }, Since(mark));
+        Assert.Empty(State.MailsOf(me.Uid));
+    }
+
+    [Fact]
     public void AMemoIsMarkedReadOnItsTabAndTheReplyGoesToTheSenderByNick()
     {
         string meNick = World.NewId("me");
