@@ -28,10 +28,9 @@ public class STM {
 	
     public string PATH_SA_Path(string _filePath)
     {
-        if( Application.platform == RuntimePlatform.Android
-          || Application.platform == RuntimePlatform.IPhonePlayer)
+        if( Application.platform == RuntimePlatform.Android)
         {
-            // On Android and iOS the streaming assets path is used without a file scheme prefix.
+            // On Android the streaming assets path is used without a file scheme prefix.
             return (Application.streamingAssetsPath + "/" + _filePath);
         }else{
             return ("file://" + Application.streamingAssetsPath + "/" + _filePath);
