@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -183,23 +184,29 @@ public class SelectTarget_Album : MonoBehaviour
             fileName = AManager.getPathForDocumentsFile(path + fileName + ".unity3d");
             Debug.logger.Log(fileName);
 
-            using (WWW bundle = new WWW(fileName))
-            {
-                if (!string.IsNullOrEmpty(bundle.error))
-                {
-                    Debug.LogError("Error");
-                }
-                else
-                {
-                    Texture jangBG = bundle.assetBundle.mainAsset as Texture;
-                    gui.image.mainTexture = jangBG;
-                    bundle.assetBundle.Unload(false);
-                }
-            }
+            StartCoroutine(LoadImage(fileName));
         }
 
         // The submenu entry is pushed even when no image was loaded.
         AManager.GetManager().SceneStack.Peek().Push(ENUM_GROUP.SUBMENU.COLLECTION_ENDINGSCREEN);
+    }
+
+    private IEnumerator LoadImage(string fileName)
+    {
+        using (WWW bundle = new WWW(fileName))
+        {
+            yield return bundle;
+            if (!string.IsNullOrEmpty(bundle.error))
+            {
+                Debug.LogError("Error");
+            }
+            else
+            {
+                Texture jangBG = bundle.assetBundle.mainAsset as Texture;
+                gui.image.mainTexture = jangBG;
+                bundle.assetBundle.Unload(false);
+            }
+        }
     }
 
     /// <summary>
