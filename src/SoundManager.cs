@@ -35,21 +35,16 @@ public class SoundManager : MonoBehaviour
             string filePath = "SFX/" + path + ".unity3d";
             string mPath = AManager.getPathForDocumentsFile_2(filePath);
             Debug.logger.Log(mPath);
-            // Existence is checked with getPathForDocumentsFile_2 but the bundle is loaded from
-            // getPathForDocumentsFile, so both must refer to the same file.
+            // Existence is checked and the bundle is loaded with the same getPathForDocumentsFile_2
+            // path.
             if (File.Exists(mPath))
             {
-                mPath = AManager.getPathForDocumentsFile(filePath);
-                using (WWW www = new WWW(mPath))
-                {
-                    // The WWW is not yielded on here, so the bundle is read synchronously from a
-                    // local file.
-                    AssetBundle bundle = www.assetBundle;
-                    EffectAudio.clip = (bundle.mainAsset as AudioClip);
-                    EffectAudio.loop = isLoop;
-                    // Unload(false) keeps the extracted clip alive while freeing the bundle.
-                    bundle.Unload(false);
-                }
+                // The bundle is read synchronously from the local file.
+                AssetBundle bundle = AssetBundle.LoadFromFile(mPath);
+                EffectAudio.clip = (bundle.mainAsset as AudioClip);
+                EffectAudio.loop = isLoop;
+                // Unload(false) keeps the extracted clip alive while freeing the bundle.
+                bundle.Unload(false);
             }
             else
             {
@@ -124,13 +119,9 @@ public class SoundManager : MonoBehaviour
             Debug.logger.Log(mPath);
             if (File.Exists(mPath))
             {
-                mPath = AManager.getPathForDocumentsFile(voicePath + path + ".unity3d");
-                using (WWW www = new WWW(mPath))
-                {
-                    AssetBundle bundle = www.assetBundle;
-                    audioClip = (bundle.mainAsset as AudioClip);
-                    bundle.Unload(false);
-                }
+                AssetBundle bundle = AssetBundle.LoadFromFile(mPath);
+                audioClip = (bundle.mainAsset as AudioClip);
+                bundle.Unload(false);
             }
             else
             {
