@@ -228,7 +228,7 @@ public class StyleCheck_Model : MonoBehaviour_Event
 
         yield return new WaitForEndOfFrame();
         // Waits one frame so the result panel's Awake has set its instance.
-        StartCoroutine(StyleResult_Manager.instance.set_Rank(UI.rank, backuplovly));
+        StyleResult_Manager.instance.StartCoroutine(StyleResult_Manager.instance.set_Rank(UI.rank, backuplovly));
     }
 
     public IEnumerator Closed()
