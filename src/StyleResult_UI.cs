@@ -96,10 +96,10 @@ public class StyleResult_UI : MonoBehaviour
 		// Sets the slider back to the value from before the check so the gain can animate from
 		// there.
 		slider.value = MODEL.backuplovly * 0.01f;
-		float _target = (slider.value) + addlovable;
+		float _target = Mathf.Min(1f, (slider.value) + addlovable);
 		// Steps of 0.005 every 0.01 s; a 0.15 gain needs about 30 steps. The loop can overshoot,
-		// so the last line sets the exact target. Nothing here caps the result at 1.
-		while(slider.value <= _target)
+		// so the last line sets the exact target. The target is capped at 1.
+		while(slider.value < _target)
 		{
 			slider.value += 0.005f;
 			yield return new WaitForSeconds(0.01f);
