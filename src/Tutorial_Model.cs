@@ -67,7 +67,8 @@ public class Tutorial_Model : MonoBehaviour {
             if (null != AManager.instance.Tutorial_Data[ids[i]]["param1"])
             {
                 string _folcina = AManager.instance.Tutorial_Data[ids[i]]["param1"].ToString();
-                data_info.focusVec2 = VVector2.GetVector2(_folcina[0], _folcina[1]);
+                string[] focusPos = _folcina.Split(',');
+                data_info.focusVec2 = VVector2.GetVector2(float.Parse(focusPos[0]), float.Parse(focusPos[1]));
             }
             else
             {
