@@ -105,6 +105,9 @@ public class UserInfomation_PartsItem
         Item_Manager.instance.sortPartList.RemoveAt(info.slotindex);
         MyAllParts.Remove(info.Idx);
 
+        int ownedIndex = GetPartItems.FindIndex(x => x.Idx == info.Idx);
+        GetPartItems.RemoveAt(ownedIndex);
+
         int Sortindex = AManager.mapInvenPartsSort[info.itemtype][info.Style.itemstyle].FindIndex(x => x.Idx == info.Idx);
         AManager.mapInvenPartsSort[info.itemtype][info.Style.itemstyle].RemoveAt(Sortindex);
 

@@ -550,6 +550,31 @@ public class ShopJobsTests : IDisposable
     }
 
     [Fact]
+    public void MyRoomSellingAPartFromItsPartsSlotTakesItOutOfTheOwnedParts()
+    {
+        GameServer.Account account = LoggedInLobby(new Dictionary<string, string> { { "gold", "1000" } });
+        MyRoomTestPanel();
+        World.Settle();
+        Item_Manager.instance.isSelectitemtype = ITEMTYPE.HAIRACCESSORY;
+        Item_Manager.instance.SortReset(SortType.Idx);
+
+        GameObject row = new GameObject("PartsSlot");
+        row.SetActive(false);
+        row.AddComponent<UIToggle>();
+        PartsSlotObject slot = row.AddComponent<PartsSlotObject>();
+        World.Activate(row);
+        slot.infodata = Item_Manager.instance.sortPartList.Single(p => p.Idx == 901);
+        slot.Clicked_SellParts();
+        PopupYes();
+
+        Assert.True(World.Run(() => Value(account, "all_parts") != "120,343,443,901"), "no sale");
+        World.Settle();
+        Assert.Equal("1150", Value(account, "gold"));
+        Assert.DoesNotContain(901, GameManager.Instance.Userinfo.partsitems.MyAllParts);
+        Assert.DoesNotContain(GameManager.Instance.Userinfo.partsitems.GetPartItems, p => p.Idx == 901);
+    }
+
+    [Fact]
     public void MyRoomExtendingTheInventoryPaysGemsAndRaisesItsSizeOnTheServer()
     {
         GameServer.Account account = LoggedInLobby(new Dictionary<string, string> { { "gem", "100" } });
