@@ -373,8 +373,7 @@ public class AnySDK_Model : MonoBehaviour_Event
             else
                 AManager.GetManager().Userinfo.mailCount = int.Parse(gold);
                                                                 
-            // A parse failure here only shows a toast. basic then keeps its previous value, and
-            // the following steps still use it.
+            // A parse failure shows a toast and ends the login here; Event then ends the loading.
             try
             {
                 AManager.GetManager().Userinfo.basic = new UserInfomation_BasicInfo(sdkID, cookie, email, eventKey, targetName, int.Parse(exp), int.Parse(name), temp_NormalMins, temp_LastMins, mins, int.Parse(max_gage), int.Parse(time_gage), int.Parse(lv), hasLeader, ENUM_GROUP.Login_Type.Guest);
@@ -383,6 +382,7 @@ public class AnySDK_Model : MonoBehaviour_Event
             {
                 Debug.LogError("기본정보 파싱중 오류 발생.");
                 KakaoLinkManager.GetInstance().toastMessage("Error");
+                return;
             }
 
             AManager.GetManager().Userinfo.basic.Beauty_List.Clear();
