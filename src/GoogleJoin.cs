@@ -125,6 +125,9 @@ public class GoogleJoin : MonoBehaviour_Event
 			{
 				Debug.LogError("기본정보 파싱중 오류 발생.");
                 KakaoLinkManager.GetInstance().toastMessage("Error");
+				ScreenManager.Instance.EndLoading();
+				((Title)AManager.GetManager().baseUI).SetStartButton(true);
+				return;
 			}
             
 			AManager.GetManager().Userinfo.basic.Beauty_List.Clear();
