@@ -604,8 +604,8 @@ public class Shop : MonoBehaviour
 		// Reset throws away the preview and reloads the saved outfit before leaving.
 		OnClickReset();
 
-		// With queued panels, only STORYMODE leads anywhere; other queued panels skip both the
-		// castle opening and Release.
+		// With queued panels, only STORYMODE leads anywhere; other queued panels skip the castle
+		// opening and only Release.
 		if( AManager.GetManager().SceneStack.Peek().queuePanel.Count > 0 )
 		{
 			if( AManager.GetManager().SceneStack.Peek().queuePanel.Contains( ENUM_GROUP.SUBMENU.STORYMODE ) )
@@ -614,6 +614,7 @@ public class Shop : MonoBehaviour
 				Release();
 				yield break;
 			}
+			Release();
 		}
 		else
 		{
