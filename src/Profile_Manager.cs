@@ -518,21 +518,13 @@ public class Profile_Manager : MonoBehaviour_Event {
             fileName = AManager.getPathForDocumentsFile_2(folder + voiceDictionary[voiceName][voiceNum] + ".unity3d");
             Debug.logger.Log(fileName);
 
-            // Existence is checked with getPathForDocumentsFile_2, but the bundle is loaded
-            // through the getPathForDocumentsFile path.
+            // Existence is checked and the bundle is read synchronously with the same
+            // getPathForDocumentsFile_2 path.
             if (System.IO.File.Exists(fileName))
             {
-                fileName = AManager.getPathForDocumentsFile(folder + voiceDictionary[voiceName][voiceNum] + ".unity3d");
-                using (WWW www = new WWW(fileName))
-                {
-                    if (!string.IsNullOrEmpty(www.error))
-                    {
-                        Debug.LogError("Error");
-                    }
-
-                    audioClip = www.assetBundle.mainAsset as AudioClip;
-                    www.assetBundle.Unload(false);
-                }
+                AssetBundle bundle = AssetBundle.LoadFromFile(fileName);
+                audioClip = bundle.mainAsset as AudioClip;
+                bundle.Unload(false);
             }
             else
             {

@@ -653,22 +653,10 @@ public class SelectTarget : MonoBehaviour_Event
 
             if (System.IO.File.Exists(fileName))
             {
-                // The existence check uses a file-system path (getPathForDocumentsFile_2), while
-                // WWW loads from the path given by getPathForDocumentsFile.
-                fileName = AManager.getPathForDocumentsFile(path + voiceFile + ".unity3d");
-                Debug.logger.Log(fileName);
-                using (WWW bundle = new WWW(fileName))
-                {
-                    if (!string.IsNullOrEmpty(bundle.error))
-                    {
-                        Debug.LogError("Error");
-                    }
-
-                    clip = bundle.assetBundle.mainAsset as AudioClip;
-
-                    bundle.assetBundle.Unload(false);
-                }
-
+                // The bundle is read synchronously from the same file-system path.
+                AssetBundle bundle = AssetBundle.LoadFromFile(fileName);
+                clip = bundle.mainAsset as AudioClip;
+                bundle.Unload(false);
             }
             else
             {
