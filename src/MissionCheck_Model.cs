@@ -89,8 +89,8 @@ public class MissionCheck_Model : MonoBehaviour_Event
             for (int i = 0; i < AManager.instance.partsitem.MyPutOnParts.Count; i++)
             {
                 part = AManager.instance.Get_Parts(AManager.instance.partsitem.MyPutOnParts[i]);
-                // An equipped part overwrites the base value of its stat slot rather than adding
-                // to it, and a later part on the same stat wins.
+                // set_Now adds to the slot's shown value, so each equipped part's bonus is added
+                // to the base value of its stat.
                 UI.checkslots[(int)part.AddValue.UserState].set_Now(int.Parse(part.AddValue.addValue));
             }
         }
