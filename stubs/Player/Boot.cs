@@ -1,5 +1,5 @@
 // The start: stands in for the engine loading the boot scene. It creates what the boot scene holds
-// for GameManager (JOBS.md J1) and fills the inspector fields these read with blank objects
+// for GameManager and fills the inspector fields these read with blank objects
 // (missing art is a blank placeholder). Nothing of the game's own logic is done here.
 using System;
 using System.Collections;

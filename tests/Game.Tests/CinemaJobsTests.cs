@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using Level = UserInfomation_CinemaLevel.Cinmelevel;
 
-/// <summary>The cinema playback job (J19): talk lines, choices, scene end and chapter end.</summary>
+/// <summary>The cinema playback job: talk lines, choices, scene end and chapter end.</summary>
 public class CinemaJobsTests : IDisposable
 {
     public CinemaJobsTests()

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// What the cinema job (J19) looks up: the FIELD scene objects PlayManager and Cinema_Manager
+/// What the cinema job looks up: the FIELD scene objects PlayManager and Cinema_Manager
 /// find, the npc and choice-bar prefabs, a logged-in Jang player, and the scenario data the game
 /// keeps in hidden (encrypted) script bundles, given by the test where load_dataFile puts it.
 /// </summary>

@@ -5,7 +5,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J23 (collection: album endings and other-story lists) and J32 (tutorial / help pages).</summary>
+/// <summary>The collection (album endings and other-story lists) and the tutorial / help pages.</summary>
 public class CollectionJobsTests
 {
     [Fact]

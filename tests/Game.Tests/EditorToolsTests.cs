@@ -6,7 +6,7 @@ using Xunit;
 using static OptionScenes;
 
 /// <summary>
-/// The editor tools GameManager adds at boot (JOBS.md J37), and the Net_ST test panel: each public
+/// The editor tools GameManager adds at boot, and the Net_ST test panel: each public
 /// method called as the editor would, checking what reached the server stand-in.
 /// </summary>
 public class EditorToolsTests

@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs J3-J7: guest login, guest sign-up, password reset, AnySDK login, nickname.</summary>
+/// <summary>Guest login, guest sign-up, password reset, AnySDK login, nickname.</summary>
 public class LoginJobsTests : System.IDisposable
 {
     // The common texts the checked popups show (the table itself is an encrypted resource).
@@ -102,7 +102,7 @@ public class LoginJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void J3_GuestLoginLoadsTheAccountRegistersThePushIdAndPlaysThePrologue()
+    public void GuestLoginLoadsTheAccountRegistersThePushIdAndPlaysThePrologue()
     {
         Title title = LoginScenes.BootToTitle();
         Account a = Seed(World.NewId("g"), "secret1", "Mina", "none");
@@ -143,7 +143,7 @@ public class LoginJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void J3_AWrongPasswordShowsItsPopupAndLoadsNothing()
+    public void AWrongPasswordShowsItsPopupAndLoadsNothing()
     {
         Title title = LoginScenes.BootToTitle();
         Account a = Seed(World.NewId("g"), "secret1", "Mina", "none");
@@ -183,7 +183,7 @@ public class LoginJobsTests : System.IDisposable
         Assert.Equal("TITLE", Application.loadedLevelName);
     }
 
-    /// <summary>J4 up to the id check: the login panel's create button, both consents, the id.</summary>
+    /// <summary>Guest sign-up up to the id check: the login panel's create button, both consents, the id.</summary>
     static GuestCreate_Manager SignUp(Title title, string id)
     {
         GuestJoin_Manager login = OpenGuestLogin(title);
@@ -221,7 +221,7 @@ public class LoginJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void J4_GuestSignUpWithConsentJoinsSavesTheStartDataAndOpensTheNamePanel()
+    public void GuestSignUpWithConsentJoinsSavesTheStartDataAndOpensTheNamePanel()
     {
         Title title = LoginScenes.BootToTitle();
         string id = World.NewId("n");
@@ -250,7 +250,7 @@ public class LoginJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void J4_ATakenIdIsRefusedAtTheCheck()
+    public void ATakenIdIsRefusedAtTheCheck()
     {
         Title title = LoginScenes.BootToTitle();
         Account taken = Seed(World.NewId("t"), "secret1", "Mina", "none");
@@ -265,7 +265,7 @@ public class LoginJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void J5_PasswordResetWithTheAnswerSavesTheNewHashAndLogsOut()
+    public void PasswordResetWithTheAnswerSavesTheNewHashAndLogsOut()
     {
         Title title = LoginScenes.BootToTitle();
         Account a = Seed(World.NewId("p"), "secret1", "Mina", "none");
@@ -299,7 +299,7 @@ public class LoginJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void J6_AnySdkSignInJoinsANewAccountAndOpensTheNamePanel()
+    public void AnySdkSignInJoinsANewAccountAndOpensTheNamePanel()
     {
         Title title = LoginScenes.BootToTitle(SystemLanguage.Chinese);
         Assert.NotNull(title.anySDKModel);
@@ -322,7 +322,7 @@ public class LoginJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void J6_AnySdkSignInOfAKnownAccountLogsInAndGoesToTheCastle()
+    public void AnySdkSignInOfAKnownAccountLogsInAndGoesToTheCastle()
     {
         Title title = LoginScenes.BootToTitle(SystemLanguage.Chinese);
         string sdkId = World.NewId("ch");
@@ -343,7 +343,7 @@ public class LoginJobsTests : System.IDisposable
         Assert.Equal(300, basic.MAX_CHARGETIME);
     }
 
-    /// <summary>J4 to its end: a new guest account, left on the name panel.</summary>
+    /// <summary>Guest sign-up to its end: a new guest account, left on the name panel.</summary>
     static UserNick NamePanel(Title title, string id)
     {
         FillAndSend(SignUp(title, id), id, "secret1");
@@ -355,7 +355,7 @@ public class LoginJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void J7_NicknameAndHeroineNameAreSavedAndThePrologueStarts()
+    public void NicknameAndHeroineNameAreSavedAndThePrologueStarts()
     {
         Title title = LoginScenes.BootToTitle();
         UserNick panel = NamePanel(title, World.NewId("n"));
@@ -384,7 +384,7 @@ public class LoginJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void J7_ATakenNicknameIsRefused()
+    public void ATakenNicknameIsRefused()
     {
         Title title = LoginScenes.BootToTitle();
         string taken = World.NewId("m");
@@ -402,7 +402,7 @@ public class LoginJobsTests : System.IDisposable
     }
 
     [Fact]
-    public void J7_ANicknameWithABannedWordIsRefusedBeforeTheServerIsAsked()
+    public void ANicknameWithABannedWordIsRefusedBeforeTheServerIsAsked()
     {
         Title title = LoginScenes.BootToTitle();
         UserNick panel = NamePanel(title, World.NewId("n"));

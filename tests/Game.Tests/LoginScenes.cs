@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// What the login jobs (J3-J7) look up: the TITLE scene with its nickname panel and full-screen ad
+/// What the login jobs look up: the TITLE scene with its nickname panel and full-screen ad
 /// manager, and the panel prefabs the title opens. Only the objects the classes find by name, and
 /// the inspector links between them that the prefabs would hold.
 /// </summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J24: the date menu and its two minigames (hearts spent, results saved, back pauses), from the
+/// The date menu and its two minigames (hearts spent, results saved, back pauses), from the
 /// story menu and from the lobby's top menu.
 /// </summary>
 public class MiniGameJobsTests

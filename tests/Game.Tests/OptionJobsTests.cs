@@ -8,8 +8,8 @@ using Xunit;
 using static OptionScenes;
 
 /// <summary>
-/// J29 attendance, J30 coupon, J31 option, J34 achievements and J35 extra-character unlock
-/// (JOBS.md), each entered where the game enters it.
+/// Attendance, coupon, option, achievements and the extra-character unlock, each entered where
+/// the game enters it.
 /// </summary>
 public class OptionJobsTests
 {
@@ -130,7 +130,7 @@ public class OptionJobsTests
         return Option.instance.UI.transform.FindChild("Button Group/" + name).GetComponent<UIButton>();
     }
 
-    // ---- J29 attendance ----
+    // ---- attendance ----
 
     [Fact]
     public void AttendanceShowsTheLoginGoodsAndTodaysCheck()
@@ -203,7 +203,7 @@ public class OptionJobsTests
         Assert.True(World.Run(() => gm.SceneStack.Peek().queuePanel.Peek() == ENUM_GROUP.SUBMENU.ATTENDANCE));
     }
 
-    // ---- J30 coupon ----
+    // ---- coupon ----
 
     [Fact]
     public void ACouponWorksOnceAndIsThenRefusedAsUsed()
@@ -234,7 +234,7 @@ public class OptionJobsTests
         });
     }
 
-    // ---- J31 option ----
+    // ---- option ----
 
     [Fact]
     public void OptionValuesAreSavedOnCloseAndSurviveARestart()
@@ -359,7 +359,7 @@ public class OptionJobsTests
         Assert.True(EngineLoop.QuitRequested);
     }
 
-    // ---- J34 achievements ----
+    // ---- achievements ----
 
     [Fact]
     public void TheAchievementsButtonShowsThePlatformAchievements()
@@ -371,7 +371,7 @@ public class OptionJobsTests
         Assert.Equal(before + 1, Social.AchievementsUIShown);
     }
 
-    // ---- J35 extra-character unlock ----
+    // ---- extra-character unlock ----
 
     [Fact]
     public void TheUnlockSavesTheNewCharactersCinemaAndMission()

@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs J12-J17: my room, normal-item use, shop, shop draw, charge and offerwall, in the lobby
+/// My room, normal-item use, shop, shop draw, charge and offerwall, in the lobby
 /// (CATSLE) scene with a player logged in on the server stand-in.
 /// </summary>
 public class ShopJobsTests : IDisposable
@@ -502,7 +502,7 @@ public class ShopJobsTests : IDisposable
         return World.Server.ReceivedRequests().Where(r => r.StartsWith(prefix)).ToList();
     }
 
-    // ---------------------------------------------------------------- J12 my room
+    // ---------------------------------------------------------------- my room
 
     [Fact]
     public void MyRoomAPartPutOnAndSavedIsWhatTheServerHoldsAndClosingSavesTheFiles()
@@ -591,7 +591,7 @@ public class ShopJobsTests : IDisposable
         Assert.Equal("4 / 36", room.gui.count.text);
     }
 
-    // ---------------------------------------------------------------- J14 shop
+    // ---------------------------------------------------------------- shop
 
     [Fact]
     public void ShopBuyingAPartWithCoinsLowersGoldAndAddsThePartOnTheServer()
@@ -670,7 +670,7 @@ public class ShopJobsTests : IDisposable
         Assert.Equal("100", Value(account, "gem"));
     }
 
-    // ---------------------------------------------------------------- J16 charge
+    // ---------------------------------------------------------------- charge
 
     [Fact]
     public void ChargeAGemPurchaseFailsAtTheStoreAndCreditsNothing()
@@ -721,7 +721,7 @@ public class ShopJobsTests : IDisposable
         Assert.Equal("1050", Lobby().top_Menu.CoinLabel.text);
     }
 
-    // ---------------------------------------------------------------- J17 offerwall
+    // ---------------------------------------------------------------- offerwall
 
     [Fact]
     public void OfferwallsOpenFromTheCastleWithTheLoginIdAndEarnNothing()
@@ -761,7 +761,7 @@ public class ShopJobsTests : IDisposable
         Assert.Contains(logs, l => l.Name == "오퍼월_NAS_횟수" && l.Value == "1");
     }
 
-    // ---------------------------------------------------------------- J15 shop draw
+    // ---------------------------------------------------------------- shop draw
 
     [Fact]
     public void ShopGemDrawWithoutItsTablesListsNothingYetPaysDrawsAndGrantsThePrize()
@@ -852,7 +852,7 @@ public class ShopJobsTests : IDisposable
         }
     }
 
-    // ---------------------------------------------------------------- J13 normal-item use
+    // ---------------------------------------------------------------- normal-item use
 
     [Fact]
     public void UsingAPenItemRaisesPensAndSpendsTheItemOnTheServer()

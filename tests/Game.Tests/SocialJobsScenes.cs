@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// What the social jobs (J25-J28) need around them: the player logged in through Net_ST, the
+/// What the social jobs need around them: the player logged in through Net_ST, the
 /// CATSLE lobby (GamePlay_Base) and the panels GamePlay_Base and the slots load as prefabs.
 /// </summary>
 public static class SocialScenes
@@ -53,7 +53,7 @@ public static class SocialScenes
         title.startButton.OnClick();
         Assert.True(World.Run(() => gm.baseUI is GamePlay_Base));
         // The lobby panel counts as open (CATSLE on the submenu stack), so GamePlay_Base.CustomInit
-        // does not start the lobby join of J10.
+        // does not start the lobby join.
         gm.SceneStack.Peek().Push(SUBMENU.CATSLE);
         GamePlay_Base lobby = (GamePlay_Base)gm.baseUI;
         Assert.True(World.Run(() => lobby.top_Menu != null));
@@ -111,7 +111,7 @@ public static class SocialScenes
         return list;
     }
 
-    // ---- J25 present box ----
+    // ---- present box ----
 
     /// <summary>Prefabs/Panel/Present Panel: Present_Control with MODEL and UI, and the BBS panel inside UI.</summary>
     public static Object PresentPanel()
@@ -175,7 +175,7 @@ public static class SocialScenes
     }
 
 
-    // ---- J26 SNS hub ----
+    // ---- SNS hub ----
 
     /// <summary>Prefabs/Panel/SNS Panel: SNSManager with its friend, wait and search sub-panels and the memo popup.</summary>
     public static Object SnsPanel()
@@ -241,7 +241,7 @@ public static class SocialScenes
     }
 
 
-    // ---- J27 a friend's room ----
+    // ---- a friend's room ----
 
     /// <summary>Prefabs/Panel/FriendRoom Panel: FriendRoom_Control with "Model" and the "UI" FriendRoom_UI looks up.</summary>
     public static Object FriendRoomPanel()
@@ -282,7 +282,7 @@ public static class SocialScenes
         World.Server.State.SetValue(account, "totalvalue", "40,30,20,10");
     }
 
-    // ---- J28 ranking ----
+    // ---- ranking ----
 
     /// <summary>Prefabs/Panel/Ranking Panel: Ranking_Manager with "Model" (Ranking_Model) and "UI" (Ranking_UI).</summary>
     public static Object RankingPanel()

@@ -6,7 +6,7 @@ using Xunit;
 using static SocialScenes;
 
 /// <summary>
-/// J25 present box, J26 SNS hub, J27 a friend's room, J28 ranking: the game's player (one Net_ST
+/// Present box, SNS hub, a friend's room, ranking: the game's player (one Net_ST
 /// connection) against a second account made in the server stand-in's state.
 /// </summary>
 public class SocialJobsTests
@@ -22,7 +22,7 @@ public class SocialJobsTests
 
     static GamePlay_Base Base { get { return (GamePlay_Base)GameManager.Instance.baseUI; } }
 
-    // ---- J25 ----
+    // ---- present box ----
 
     static Present_Control OpenPresentBox()
     {
@@ -176,7 +176,7 @@ public class SocialJobsTests
         Assert.False(slot.getButton.gameObject.activeSelf);
     }
 
-    // ---- J26 ----
+    // ---- SNS hub ----
 
     static SNSManager OpenSns()
     {
@@ -320,7 +320,7 @@ public class SocialJobsTests
         Assert.NotEqual(nobody, search.findSlotObject.gui.nick.text);
     }
 
-    // ---- J27 ----
+    // ---- a friend's room ----
 
     [Fact]
     public void AFriendsRoomShowsTheirValuesDressesTheAvatarAndTakesOneBeautyLike()
@@ -378,7 +378,7 @@ public class SocialJobsTests
         Assert.Single(State.MailsOf(other.Uid));
     }
 
-    // ---- J28 ----
+    // ---- ranking ----
 
     [Fact]
     public void TheRankingShowsTheRewardsAndBothPlayersInBeautyOrderAndVisitsTheOther()

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// What the story jobs (J18-J22) look up: a logged-in player, the CATSLE scene objects
+/// What the story jobs look up: a logged-in player, the CATSLE scene objects
 /// GamePlay_Base finds, and the story-menu, mission, style, route and gacha panel prefabs.
 /// </summary>
 public static class StoryJobsScenes

@@ -8,8 +8,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J2 (version gate and resource patch), J8 (promotion video and prologue hand-off) and J33
-/// (notice banner), each entered where the game enters it.
+/// The version gate and resource patch, the promotion video and prologue hand-off, and the
+/// notice banner, each entered where the game enters it.
 /// </summary>
 public class TitleJobsTests
 {
