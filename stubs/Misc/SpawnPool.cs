@@ -27,13 +27,8 @@ namespace PathologicalGames
         void Awake()
         {
             for (int i = 0; i < preload.Count; i++)
-            {
-                Transform instance = Spawn(preload[i]);
-                if (instance == null) continue;
-                spawned.Remove(instance);
-                instance.gameObject.SetActive(false);
-                despawned.Add(instance);
-            }
+                Spawn(preload[i]);
+            DespawnAll();
         }
 
         /// <summary>Number of instances currently spawned (active) from this pool.</summary>
