@@ -190,6 +190,19 @@ public class ShopJobsTests : IDisposable
         return labels;
     }
 
+    /// <summary>count tab toggles "Tab 0".. under parent, in tab order.</summary>
+    static List<GameObject> Tabs(GameObject parent, int count)
+    {
+        List<GameObject> tabs = new List<GameObject>();
+        for (int i = 0; i < count; i++)
+        {
+            GameObject tab = World.Child(parent, "Tab " + i);
+            tab.AddComponent<UIToggle>();
+            tabs.Add(tab);
+        }
+        return tabs;
+    }
+
     /// <summary>The Live2D avatar: the view with one model per draw layer.</summary>
     static UnityEngine.Object AvatarPrefab()
     {
@@ -282,13 +295,7 @@ public class ShopJobsTests : IDisposable
         shop.grid.AddComponent<UIGrid>();
         shop.scrollView = World.Child(go, "Scroll View");
         shop.scrollView.AddComponent<UIScrollView>();
-        shop.tabObjList = new List<GameObject>();
-        for (int i = 0; i < 7; i++)
-        {
-            GameObject tab = World.Child(go, "Tab " + i);
-            tab.AddComponent<UIToggle>();
-            shop.tabObjList.Add(tab);
-        }
+        shop.tabObjList = Tabs(go, 7);
         shop.gui = new Shop.NGUILink();
         shop.gui.style = Labels(go, "style ", Enum.GetValues(typeof(PARTS_STYLE)).Length);
         Fill(go);
@@ -311,13 +318,7 @@ public class ShopJobsTests : IDisposable
         room.grid.AddComponent<UIGrid>();
         room.scrollView = World.Child(go, "Scroll View");
         room.scrollView.AddComponent<UIScrollView>();
-        room.tabObjList = new List<GameObject>();
-        for (int i = 0; i < 6; i++)
-        {
-            GameObject tab = World.Child(go, "Tab " + i);
-            tab.AddComponent<UIToggle>();
-            room.tabObjList.Add(tab);
-        }
+        room.tabObjList = Tabs(go, 6);
         room.gui = new MyRoom.NGUILink();
         room.gui.style = Labels(go, "style ", Enum.GetValues(typeof(PARTS_STYLE)).Length);
         Fill(go);
