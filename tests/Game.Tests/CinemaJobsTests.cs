@@ -126,7 +126,8 @@ public class CinemaJobsTests : IDisposable
         Assert.Equal("5", ServerValue("pen"));
 
         // A quick second tap on Use before the popup closes sends no second pen request.
-        int before = World.Server.ReceivedRequests().Count(r => r.StartsWith("se|") && r.Contains("|pen|"));
+        Func<int> penRequests = () => World.Server.ReceivedRequests().Count(r => r.StartsWith("se|") && r.Contains("|pen|"));
+        int before = penRequests();
         ClickYes();
         ClickYes();
         // Chapter 1 scene 2 costs 3 pens.
@@ -137,7 +138,7 @@ public class CinemaJobsTests : IDisposable
         Said("Next morning.");
         Assert.Equal("2", Cinema_Manager.instance.penLabel.text);
         World.Settle();
-        Assert.Equal(before + 1, World.Server.ReceivedRequests().Count(r => r.StartsWith("se|") && r.Contains("|pen|")));
+        Assert.Equal(before + 1, penRequests());
         Assert.Equal(new[] { "See you tomorrow.", "Next morning." }, Cinema_Manager.instance.TextReviewList.Select(t => t.Msg));
         Assert.Empty(EngineLoop.Exceptions);
     }
@@ -166,7 +167,7 @@ public class CinemaJobsTests : IDisposable
         Assert.Contains(9, jang["clearChap"].Select(c => (int)c));
         Assert.Equal(new[] { 9 }, jang["endingChap"].Select(c => (int)c));
         Assert.Equal(0, (int)jang["playChap"]);
-        Assert.Equal("ending seen", PopupManager.instance.popup.transform.FindChild("UI/msg").GetComponent<UILabel>().text);
+        Assert.Equal("ending seen", PopupText());
         Assert.Empty(EngineLoop.Exceptions);
     }
 
