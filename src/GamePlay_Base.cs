@@ -166,12 +166,16 @@ public class GamePlay_Base : BaseUI
         // avatar is shown again.
         yield return new WaitForSeconds(.15f);
 
+        // An opener that released the avatar (storyOpen and the like) leaves it to be rebuilt here.
+        if (Live2d_Manager.instance.Live2dAvatar == null)
+        {
+            Live2d_Manager.instance.Live2d_LoadAvatar();
+            Live2d_Manager.instance.load_SaveData();
+        }
             if (Live2d_Manager.instance.Live2dAvatar != null)
         {
             Live2d_Manager.instance.Live2dAvatar.gameObject.SetActive(true);
         }
-        // The scale is set outside the null check, so a missing avatar throws here even though the
-        // line above allows for it.
         Live2d_Manager.instance.Live2dAvatar.transform.localScale = VVector3.GetVector3(225f, 225f, 1f);
 
         if (check)
@@ -223,6 +227,11 @@ public class GamePlay_Base : BaseUI
             Debug.LogError("마이룸이 널입니다.");
         }
         yield return new WaitForSeconds(.15f);
+        if (Live2d_Manager.instance.Live2dAvatar == null)
+        {
+            Live2d_Manager.instance.Live2d_LoadAvatar();
+            Live2d_Manager.instance.load_SaveData();
+        }
         if (Live2d_Manager.instance.Live2dAvatar != null)
         {
             Live2d_Manager.instance.Live2dAvatar.gameObject.SetActive(true);

@@ -532,6 +532,16 @@ public class ShopJobsTests : IDisposable
     }
 
     [Fact]
+    public void MyRoomOpenedAfterAnOpenerReleasedTheAvatarRebuildsIt()
+    {
+        LoggedInLobby(new Dictionary<string, string>());
+        Live2d_Manager.instance.Release();   // as storyOpen and the other panel openers do
+        World.Settle();
+        OpenMyRoom();
+        Assert.NotNull(Live2d_Manager.instance.Live2dAvatar);
+    }
+
+    [Fact]
     public void MyRoomSellingAPartRemovesItAndAddsItsPriceOnTheServer()
     {
         GameServer.Account account = LoggedInLobby(new Dictionary<string, string> { { "gold", "1000" } });
