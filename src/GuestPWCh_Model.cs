@@ -5,6 +5,7 @@ using UnityEngine;
 public class GuestPWCh_Model : MonoBehaviour_Event
 {
   GuestPWCh_UI UI { get { return GuestPWCh_Manager.instance.UI; } }
+  bool loggedOut;
 
   public IEnumerator Open()
   {
@@ -15,7 +16,8 @@ public class GuestPWCh_Model : MonoBehaviour_Event
     Net_ST.I.Register(this);
     Net_ST.I.Call_Logout();
 
-    yield break;
+    while (!loggedOut) yield return null;
+    yield return StartCoroutine(UI.uiClosed());
   }
 
   public override void Event(MSG_TYPE _msg_type, object _msg)
@@ -53,7 +55,7 @@ public class GuestPWCh_Model : MonoBehaviour_Event
         break;
       case MSG_TYPE.LOGOUT:
         {
-          StartCoroutine(UI.uiClosed());
+          loggedOut = true;
         }
         break;
       default:

@@ -286,8 +286,11 @@ public class LoginJobsTests : System.IDisposable
         Click(ui, "buttons/change");
         Assert.True(World.Run(() => PopupText() == "password changed"));
         PopupYes();
+        float closing = Time.time;
 
         Assert.True(World.Run(() => GuestPWCh_Manager.instance == null && Sent(Since(mark), "logout|")));
+        // The panel waits for the logout reply, then plays its 0.25 s close before it goes.
+        Assert.True(Time.time - closing >= 0.25f);
         Assert.Equal(Hash("newpw12"), a.Password);
         List<string> reqs = Since(mark);
         AssertSent(reqs, "id||" + a.LoginId);
