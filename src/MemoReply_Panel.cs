@@ -90,6 +90,11 @@ public class MemoReply_Panel : MonoBehaviour_Event {
     void Recived_Data(object msg)
     {
         Debug.Log("========== 답장 완료 됨. ============");
+        if (!(msg as MSG_paser).GetText().Contains("ok"))
+        {
+            PopupManager.instance.AddPopup(AManager.instance.get_CommonText(223), AManager.instance.get_CommonText(180), ENUM_GROUP.POPUPTYPE.OK, null, null);
+            return;
+        }
         // Popped twice: once for this reply panel and once for the menu it was opened from.
         AManager.GetManager().SubMenuPop(ENUM_GROUP.SUBMENU.UNKNOW);
         AManager.GetManager().SubMenuPop(ENUM_GROUP.SUBMENU.UNKNOW);

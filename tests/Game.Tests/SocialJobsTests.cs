@@ -142,8 +142,20 @@ public class SocialJobsTests
         Assert.True(reply.gameObject.activeSelf);
         Assert.Equal("To. " + other.Nick, reply.gui.friend.text);
         reply.transform.FindChild("memo Input").GetComponent<UIInput>().value = "thanks";
+        UIButton send = reply.transform.FindChild("memo Input/Send Button").GetComponent<UIButton>();
+        // While the sender's account is gone the server refuses the memo: the panel stays and says so.
+        lock (State.Sync) other.Deleted = true;
+        OptionScenes.WithTexts(new Dictionary<int, string> { [180] = "not sent" }, () =>
+        {
+            send.OnClick();
+            Yes();
+            Assert.True(World.Run(() => OptionScenes.PopupText() == "not sent"));
+        });
+        Assert.True(reply.gameObject.activeSelf);
+        Yes();
+        lock (State.Sync) other.Deleted = false;
         mark = Mark();
-        reply.transform.FindChild("memo Input/Send Button").GetComponent<UIButton>().OnClick();
+        send.OnClick();
         Yes();
 
         GameServer.Mail sent = null;
