@@ -10,6 +10,14 @@ public class Story_StatInfomation : MonoBehaviour {
 	private int point = 0;
 	private void OnEnable()
 	{
+		switch (Stat)
+        {
+            case ENUM_GROUP.USERSTATE.Charm: point = AManager.instance.basic.CharmValue; break;
+            case ENUM_GROUP.USERSTATE.Intelligence: point = AManager.instance.basic.IntelligenceValue; break;
+            case ENUM_GROUP.USERSTATE.Stately: point = AManager.instance.basic.StatelyValue; break;
+            case ENUM_GROUP.USERSTATE.Loveliness: point = AManager.instance.basic.LovelinessValue; break;
+		}
+
 		if (null != AManager.instance.partsitem.MyPutOnParts)
 		{
 			for (int i = 0; i < AManager.instance.partsitem.MyPutOnParts.Count; i++)
@@ -19,25 +27,19 @@ public class Story_StatInfomation : MonoBehaviour {
 				
 			}
 		}	
+
+		label = transform.GetComponent<UILabel>();
+		label.text = point.ToString();
 	}
 	/// <summary>
-	/// The point value is reset to the base stat on every call and then adds only this part's
-	/// bonus. addValue must parse as an integer.
+	/// Adds the part's bonus when it raises this label's stat. addValue must parse as an integer.
 	/// </summary>
 	void set_AddStat(ref PartsSlotInfo info)
 	{
-		switch (Stat)
-        {
-            case ENUM_GROUP.USERSTATE.Charm: point = AManager.instance.basic.CharmValue; break;
-            case ENUM_GROUP.USERSTATE.Intelligence: point = AManager.instance.basic.IntelligenceValue; break;
-            case ENUM_GROUP.USERSTATE.Stately: point = AManager.instance.basic.StatelyValue; break;
-            case ENUM_GROUP.USERSTATE.Loveliness: point = AManager.instance.basic.LovelinessValue; break;
+		if (info.AddValue.UserState == Stat)
+		{
+			point += int.Parse(info.AddValue.addValue);
 		}
-
-        point += int.Parse(info.AddValue.addValue);
-		
-		label = transform.GetComponent<UILabel>();
-		label.text = point.ToString();
 	}
 	
 	
