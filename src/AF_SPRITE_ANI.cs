@@ -194,9 +194,9 @@ public class AF_SPRITE_ANI : MonoBehaviour
                 aniNames.Add(aniKey);
             }
 
-            // Id 0 means none chosen, so the first id read from the file is used; this throws if
-            // the file has no animations.
-            if (m_visual_id == 0)
+            // Id 0 means none chosen, and an id this file lacks can't be shown, so the first id
+            // read from the file is used; this throws if the file has no animations.
+            if (m_visual_id == 0 || !m_ResData.animations_id.ContainsKey(m_visual_id))
                 m_visual_id = aniIds[0];
             SetVisualID(m_visual_id);
         }
