@@ -24,6 +24,7 @@ public class MyRoom_UseNormal : MonoBehaviour_Event
 	NguiAnim thisAnim;
 
 	ItemSlotObject slotObject;
+	int itemIdx;
 
 	void Awake ()
 	{
@@ -72,6 +73,7 @@ public class MyRoom_UseNormal : MonoBehaviour_Event
 		addlabelAnim.MoveOut();
 
 		slotObject = obj;
+		itemIdx = idx;
 
 		ItemSlotInfo _itemSlot = slotObject.infodata;
 		icon.spriteName = _itemSlot.IconName;
@@ -123,6 +125,8 @@ public class MyRoom_UseNormal : MonoBehaviour_Event
 	{
 		addlabelAnim.MoveOut();
 		
+		slotObject = null;
+		itemIdx = idx;
 		ItemSlotInfo _itemSlot = AManager.mapItemlist[ITEMTYPE.ETC][idx];
 		icon.spriteName = _itemSlot.IconName;
 		icon.MakePixelPerfect();
@@ -306,7 +310,7 @@ public class MyRoom_UseNormal : MonoBehaviour_Event
 	{
 		CallBack = new delegateCallBack(Done);
 
-		AManager.GetManager().Userinfo.normalitems.Remove_NormalItem(ref slotObject.infodata.Idx, 1);
+		AManager.GetManager().Userinfo.normalitems.Remove_NormalItem(ref itemIdx, 1);
 		string normalitemString = AManager.GetManager().Userinfo.normalitems.get_ItemSerialize();
 		Net_ST.I.Call_PrivateValSet("normal_items", normalitemString);
 	}
@@ -320,8 +324,11 @@ public class MyRoom_UseNormal : MonoBehaviour_Event
 
 		addlabelAnim.MoveOut();
 
-		slotObject.infodata.Count--;
-		slotObject.WriteItemData(slotObject.infodata, slotObject.infodata.Arraypos, 0f);
+		if (slotObject != null)
+		{
+			slotObject.infodata.Count--;
+			slotObject.WriteItemData(slotObject.infodata, slotObject.infodata.Arraypos, 0f);
+		}
 		TweenPosition.Begin(addCountLabel.gameObject, 0.4f, VVector3.GetVector3(addCountLabel.transform.position.x, 62f, 0f));
 
 		addlabelAnim.MoveIn();
